@@ -1,0 +1,20 @@
+using Core.Meta;
+using Game.Boosters;
+using Game.DailyBonus;
+using Game.GameResults;
+using Game.Tutorial;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Cheats
+{
+    /// <summary>
+    /// Debug panel entry that turns tutorials on or off through the toggle.
+    /// </summary>
+    public class EnableDisableTutorials : BaseCheatScript
+    {
+        [SerializeField] private Toggle togle;
+      
+    }
+}

@@ -1,0 +1,14 @@
+using Core.Meta;
+using Core.Timer;
+using Game.Meta.BonusTime;
+
+namespace Cheats
+{
+    /// <summary>
+    /// Debug panel entry for cutting bonus timer time; it has no members of its own.
+    /// </summary>
+    public class ReduceBonusTime : BaseCheatScript
+    {
+       
+    }
+}

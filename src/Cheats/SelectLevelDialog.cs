@@ -1,0 +1,19 @@
+using Core.Data.Levels;
+using Core.Debug;
+using Core.Meta;
+using Game;
+using Game.Kitchen;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Cheats
+{
+    /// <summary>
+	/// Select level dialog.
+	/// </summary>
+	public class SelectLevelDialog : MonoBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using Core;
+using Core.Meta;
+using Game;
+using Game.Tasks;
+using Game.Tasks.Data;
+using ScrollSelect;
+using TMPro;
+using Game.Profiles;
+using Core.Analytics;
+using Core.Timer;
+using Core.Utils;
+using Game.Levels;
+using Core.Analytics.CraftOneSignal;
+
+
+namespace Cheats
+{
+    /// <summary>
+    /// Debug panel for choosing tasks; this file declares no members.
+    /// </summary>
+    public class SelectTaskPanel : MonoBehaviour
+	{
+		
+
+	}
+}

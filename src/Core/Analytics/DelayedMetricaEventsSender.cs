@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Core.Analytics
+{
+    public class DelayedMetricaEventsSender
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using Game.Rewards;
+using UI.UIEffects.FlyingTweenFabric;
+
+namespace Game.DailyBonus
+{
+    /// <summary>
+    /// A daily bonus reward that also names the flying icon type.
+    /// </summary>
+    public interface IDailyBonusReward : IReward
+    {
+        UI.UIEffects.FlyingTweenFabric.RewardType typeForFly { get; }
+    }
+}

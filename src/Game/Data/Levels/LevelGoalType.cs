@@ -1,0 +1,12 @@
+namespace Game.Data.Levels
+{
+    /// <summary>
+    /// Quantity a level goal measures.
+    /// </summary>
+    public enum LevelGoalType
+    {
+        Money,
+        Likes,
+        Products
+    }
+}

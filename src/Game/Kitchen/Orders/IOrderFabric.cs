@@ -1,0 +1,10 @@
+namespace Game.Kitchen.Orders
+{
+    /// <summary>
+    /// Creates new orders.
+    /// </summary>
+    public interface IOrderFabric
+    {
+        IOrder CreateOrder();
+    }
+}

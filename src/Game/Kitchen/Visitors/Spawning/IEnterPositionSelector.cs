@@ -1,0 +1,10 @@
+namespace Game.Kitchen.Visitors.Spawning
+{
+    /// <summary>
+    /// Entry position, or null when no position is available.
+    /// </summary>
+    public interface IEnterPositionSelector
+    {
+        float? GetEnterPosition();
+    }
+}

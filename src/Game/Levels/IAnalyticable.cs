@@ -1,0 +1,10 @@
+namespace Game.Levels
+{
+    /// <summary>
+    /// Receives the level analytics sink.
+    /// </summary>
+    public interface IAnalyticable
+    {
+        void SetLevelAnalyticsBehaviour(ILevelAnalyticsBehavior levelAnalyticsBehavior);
+    }
+}

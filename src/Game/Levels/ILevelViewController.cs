@@ -1,0 +1,7 @@
+namespace Game.Levels
+{
+    public interface ILevelViewController
+    {
+        void Pause ();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Game.Levels
+{
+    public interface IMessageShower
+    {
+        void ShowMessage(string messageLocalizationId, string buttonLocalizationId, Action onMessageClosed);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Game.Rewards
+{
+    /// <summary>
+    /// A reward granted with a reason string.
+    /// </summary>
+    public interface IReward
+    {
+        void Take(string reason);
+    }
+}

@@ -1,0 +1,19 @@
+using Game.Tasks.Data;
+using UnityEngine;
+
+namespace Game.Tasks {
+  /// <summary>
+  /// Only Star conditions are built; any other type logs a warning and returns null.
+  /// </summary>
+  public static class TaskConditionsFabric {
+    public static ITaskCondition Create(DTaskCondition conditionData) {
+      switch (conditionData.type) {
+        case TaskConditionType.Star:
+          return new StarTaskCondition(conditionData.amount);
+      }
+
+      Debug.LogWarningFormat("There is no registrated type '{0}' for task conditions.", conditionData.type);
+      return null;
+    }
+  }
+}

@@ -1,0 +1,10 @@
+namespace GameKit
+{
+    /// <summary>
+    /// Exposes the data currently bound.
+    /// </summary>
+    public interface IDatable<T>
+    {
+        T CurrentData { get; }
+    }
+}

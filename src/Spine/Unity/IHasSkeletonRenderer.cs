@@ -1,0 +1,12 @@
+using Spine;
+using UnityEngine;
+namespace Spine.Unity
+{
+	/// <summary>
+	/// Exposes the SkeletonRenderer to code holding only this interface.
+	/// </summary>
+	public interface IHasSkeletonRenderer
+	{
+		SkeletonRenderer SkeletonRenderer { get; }
+	}
+}
