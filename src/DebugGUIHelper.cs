@@ -7,7 +7,6 @@ using Game.Boosters;
 using Game.Profiles;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing.Extension;
 using Random = UnityEngine.Random;
@@ -60,9 +59,9 @@ public class DebugGUIHelper : MonoBehaviour
 
     private void Awake()
     {
-        if (PlayerPrefs.GetInt("ENABLE_DEBUG_GUI",1) == 0 || Game.VersionChecker.BuildVersionAndType.CurrentBuildType != VersionChecker.BuildVersionAndType.DevelopmentBuildType.Development)
+        if (PlayerPrefs.GetInt("ENABLE_DEBUG_GUI",1) == 0 || Game.VersionChecker.BuildVersionAndType.CurrentBuildType != Core.BuildType.Dev)
         {
-            Debug.Log(PlayerPrefs.GetInt("ENABLE_DEBUG_GUI",1) + " " + VersionChecker.BuildVersionAndType.CurrentBuildType);
+            Debug.Log(PlayerPrefs.GetInt("ENABLE_DEBUG_GUI",1) + " " + Game.VersionChecker.BuildVersionAndType.CurrentBuildType);
             // The return keeps a disabled console from instantiating its canvas.
             Destroy(this);
             return;
@@ -88,7 +87,7 @@ public class DebugGUIHelper : MonoBehaviour
         
         Application.logMessageReceivedThreaded += OnLog;
         
-        versionInfo = VersionChecker.BuildVersionAndType.Current + " " + VersionChecker.BuildVersionAndType.CurrentBuildType;
+        versionInfo = Game.VersionChecker.BuildVersionAndType.Current + " " + Game.VersionChecker.BuildVersionAndType.CurrentBuildType;
         // Strips the file name from a config URL so only the base location is shown.
         versionInfo += "\n" + AssetBundlesConfig.GetConfigFileUrl("Test.txt").Replace("Test.txt","");
     }

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Core;
-using Core.Timer;
 using DG.Tweening;
-using Game.UI;
 using UI;
 using UI.City;
-using Supyrb;
 using UnityEngine;
 
 public class ObjectsIconsController : Singleton<ObjectsIconsController>

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Core.Versioning;
-using Core.Meta;
 using TMPro;
 
 namespace Cheats

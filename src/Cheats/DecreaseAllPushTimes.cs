@@ -1,9 +1,6 @@
 using Core;
 using Core.Analytics;
 using Core.Analytics.CraftOneSignal;
-using Core.Meta;
-using Core.Offers;
-using Core.Timer;
 using Core.Utils;
 using UnityEngine;
 using UnityEngine.UI;

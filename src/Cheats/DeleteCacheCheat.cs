@@ -1,4 +1,3 @@
-using Core.Meta;
 using UnityEngine;
 
 namespace Cheats

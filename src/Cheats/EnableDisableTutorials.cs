@@ -1,7 +1,5 @@
-using Core.Meta;
 using Game.Boosters;
 using Game.DailyBonus;
-using Game.GameResults;
 using Game.Tutorial;
 using TMPro;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Core.Debug;
 using Game;
 using Game.Boosters;
 using Game.Profiles;

@@ -1,7 +1,3 @@
-using Core.Meta;
-using Core.Timer;
-using Game.Meta.BonusTime;
-
 namespace Cheats
 {
     /// <summary>

@@ -1,6 +1,4 @@
 using Core.Data.Levels;
-using Core.Debug;
-using Core.Meta;
 using Game;
 using Game.Kitchen;
 using TMPro;

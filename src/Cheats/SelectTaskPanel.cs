@@ -2,15 +2,12 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Core;
-using Core.Meta;
 using Game;
 using Game.Tasks;
 using Game.Tasks.Data;
-using ScrollSelect;
 using TMPro;
 using Game.Profiles;
 using Core.Analytics;
-using Core.Timer;
 using Core.Utils;
 using Game.Levels;
 using Core.Analytics.CraftOneSignal;

@@ -1,4 +1,3 @@
-using Core.Debug;
 using Game;
 using UnityEngine;
 using Game.Kitchen;

@@ -1,5 +1,4 @@
 using Game.Kitchen.Upgrades;
-using Core.Meta;
 using UnityEngine.UI;
 using UnityEngine;
 

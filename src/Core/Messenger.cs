@@ -130,4 +130,117 @@ namespace Core
             }
         }
     }
+
+    public static class Messenger<T1, T2>
+    {
+        public static void AddListener(string eventType, Action<T1, T2> handler)
+        {
+            MessengerInternal.AddListener(eventType, handler);
+        }
+
+        public static void AddListener<TReturn>(string eventType, Func<T1, T2, TReturn> handler)
+        {
+            MessengerInternal.AddListener(eventType, handler);
+        }
+
+        public static void RemoveListener(string eventType, Action<T1, T2> handler)
+        {
+            MessengerInternal.RemoveListener(eventType, handler);
+        }
+
+        public static void RemoveListener<TReturn>(string eventType, Func<T1, T2, TReturn> handler)
+        {
+            MessengerInternal.RemoveListener(eventType, handler);
+        }
+
+        public static void Broadcast(string eventType, T1 arg1, T2 arg2)
+        {
+            Broadcast(eventType, arg1, arg2, MessengerInternal.DEFAULT_MODE);
+        }
+
+        public static void Broadcast<TReturn>(string eventType, T1 arg1, T2 arg2, Action<TReturn> returnCall)
+        {
+            Broadcast(eventType, arg1, arg2, returnCall, MessengerInternal.DEFAULT_MODE);
+        }
+
+        public static void Broadcast(string eventType, T1 arg1, T2 arg2, MessengerMode mode)
+        {
+            MessengerInternal.OnBroadcasting(eventType, mode);
+            Delegate[] invocationList = MessengerInternal.GetInvocationList<Action<T1, T2>>(eventType, mode);
+            foreach (Action<T1, T2> del in invocationList)
+            {
+                del(arg1, arg2);
+            }
+        }
+
+        public static void Broadcast<TReturn>(string eventType, T1 arg1, T2 arg2, Action<TReturn> returnCall,
+            MessengerMode mode)
+        {
+            MessengerInternal.OnBroadcasting(eventType, mode);
+            Delegate[] invocationList = MessengerInternal.GetInvocationList<Func<T1, T2, TReturn>>(eventType, mode);
+            IEnumerable<TReturn> returnValues = invocationList.Select(del => ((Func<T1, T2, TReturn>) del)(arg1, arg2))
+                .Cast<TReturn>();
+            foreach (TReturn broadcast in returnValues)
+            {
+                returnCall(broadcast);
+            }
+        }
+    }
+
+    public static class Messenger<T1, T2, T3>
+    {
+        public static void AddListener(string eventType, Action<T1, T2, T3> handler)
+        {
+            MessengerInternal.AddListener(eventType, handler);
+        }
+
+        public static void AddListener<TReturn>(string eventType, Func<T1, T2, T3, TReturn> handler)
+        {
+            MessengerInternal.AddListener(eventType, handler);
+        }
+
+        public static void RemoveListener(string eventType, Action<T1, T2, T3> handler)
+        {
+            MessengerInternal.RemoveListener(eventType, handler);
+        }
+
+        public static void RemoveListener<TReturn>(string eventType, Func<T1, T2, T3, TReturn> handler)
+        {
+            MessengerInternal.RemoveListener(eventType, handler);
+        }
+
+        public static void Broadcast(string eventType, T1 arg1, T2 arg2, T3 arg3)
+        {
+            Broadcast(eventType, arg1, arg2, arg3, MessengerInternal.DEFAULT_MODE);
+        }
+
+        public static void Broadcast<TReturn>(string eventType, T1 arg1, T2 arg2, T3 arg3, Action<TReturn> returnCall)
+        {
+            Broadcast(eventType, arg1, arg2, arg3, returnCall, MessengerInternal.DEFAULT_MODE);
+        }
+
+        public static void Broadcast(string eventType, T1 arg1, T2 arg2, T3 arg3, MessengerMode mode)
+        {
+            MessengerInternal.OnBroadcasting(eventType, mode);
+            Delegate[] invocationList = MessengerInternal.GetInvocationList<Action<T1, T2, T3>>(eventType, mode);
+            foreach (Action<T1, T2, T3> del in invocationList)
+            {
+                del(arg1, arg2, arg3);
+            }
+        }
+
+        public static void Broadcast<TReturn>(string eventType, T1 arg1, T2 arg2, T3 arg3, Action<TReturn> returnCall,
+            MessengerMode mode)
+        {
+            MessengerInternal.OnBroadcasting(eventType, mode);
+            Delegate[] invocationList = MessengerInternal.GetInvocationList<Func<T1, T2, T3, TReturn>>(eventType, mode);
+            IEnumerable<TReturn> returnValues = invocationList
+                .Select(del => ((Func<T1, T2, T3, TReturn>) del)(arg1, arg2, arg3))
+                .Cast<TReturn>();
+            foreach (TReturn broadcast in returnValues)
+            {
+                returnCall(broadcast);
+            }
+        }
+    }
 }

@@ -1,8 +1,4 @@
 using Core;
-using Core.Attributes;
-using Game.AudioSettings;
-using Game.Feedback;
-using UI.FloatingText;
 using UI.Startup;
 using UnityEngine;
 

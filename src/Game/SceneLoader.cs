@@ -12,12 +12,6 @@ using UI.Startup;
 
 namespace Game
 {
-	public enum Scene
-	{
-		Kitchen,
-		Meta,
-	}
-
 	public static class SceneLoader
 	{
 		public static ISceneBuilder SceneBuilder;

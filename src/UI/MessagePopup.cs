@@ -26,7 +26,7 @@ namespace UI
             onMessageClosed?.Invoke();
         }
 
-        public void UpdateUI(string messageId, string buttonLabelId, Action onMessageClosed)
+        public void UpdateUI(string messageId, string buttonLabelId, Action onMessageClosed = null)
         {
             // This overload hides the whole title container, not only the label; the other
             // overload doesn't turn it back on.
@@ -37,7 +37,7 @@ namespace UI
             this.buttonText.text = I2.Loc.LocalizationManager.GetTranslation("UI/" + buttonLabelId) ?? buttonLabelId;
             this.onMessageClosed = onMessageClosed;
         }
-        public void UpdateUI(string messageId, string tittleId, string buttonLabelId, Action onMessageClosed)
+        public void UpdateUI(string messageId, string tittleId, string buttonLabelId, Action onMessageClosed = null)
         {
             // No fallback here: a missing key gives null text, unlike the overload above.
             this.tittleLabel.text = I2.Loc.LocalizationManager.GetTranslation("UI/" + tittleId);

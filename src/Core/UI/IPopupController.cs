@@ -1,5 +1,4 @@
 using Core.UI;
-using Core.UI.Views;
 using UI.UIEffects;
 using UnityEngine;
 

@@ -46,7 +46,7 @@ namespace Game.Attempts
         public void SetAttemptViewListener(IAttemptsViewListener attemptsListener)
         {
             if (attemptsListeners.Count == 0)
-                Messenger.AddListener(Profiles.Profile.USER_ATTEMPTS_AMOUNT_CHANGED, SyncAttemtsUI);
+                Messenger.AddListener(GameEvent.USER_ATTEMPTS_AMOUNT_CHANGED, SyncAttemtsUI);
             attemptsListeners.Add(attemptsListener);
             attemptsListener.SetTotalAttempts(Profiles.Profile.main.totalAttempts);
 
@@ -61,7 +61,7 @@ namespace Game.Attempts
 
             attemptsListeners.Remove(attemptsListener);
             if (attemptsListeners.Count == 0)
-                Messenger.RemoveListener(Profiles.Profile.USER_ATTEMPTS_AMOUNT_CHANGED, SyncAttemtsUI);
+                Messenger.RemoveListener(GameEvent.USER_ATTEMPTS_AMOUNT_CHANGED, SyncAttemtsUI);
         }
 
         public bool CanRestoreForVideo => _videoRestoreTimer.IsTimerFinished;

@@ -34,7 +34,7 @@ namespace Game.Attempts
         public void Reset()
         {
             restoringTimer = InGameTimers.main.CreateTimer(TIMER_NAME, WATCH_VIDEO_WAIT_TIME);
-            restoringTimer.Run();
+            restoringTimer.Run(null, null);
         }
     }
 

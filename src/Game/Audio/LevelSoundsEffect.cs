@@ -5,8 +5,6 @@ using Core;
 using Core.Data.Levels;
 
 using Game.Data.Levels;
-using Game.UI.Kitchens;
-using Game.VisitorSystem;
 
 namespace Game.Audio
 {
@@ -55,10 +53,10 @@ namespace Game.Audio
             // Products goals sound when a visitor takes a product; Likes goals sound when a
             // visitor likes an order.
             if (goalType == LevelGoalType.Products)
-                ListenTo(LevelGoal.PRODUCT_TAKEN_BY_VISITOR, PlayGoalSound);
+                ListenTo(GameEvent.PRODUCT_TAKEN_BY_VISITOR, PlayGoalSound);
             else if(goalType == LevelGoalType.Likes)
-                ListenTo<int>(VisitorOrderController.VISITOR_LIKED, VisitorLiked);
-            ListenTo(KitchenUIController.KITCHEN_ACTIVATED, PlayKitchenAmbient);
+                ListenTo<int>(GameEvent.VISITOR_LIKED, VisitorLiked);
+            ListenTo(GameEvent.KITCHEN_ACTIVATED, PlayKitchenAmbient);
         }
 
         public void PlayKitchenAmbient()
@@ -71,10 +69,10 @@ namespace Game.Audio
         void UnsubsribeFromGoalType()
         {
             if (goalType == LevelGoalType.Products)
-                Ignore(LevelGoal.PRODUCT_TAKEN_BY_VISITOR, PlayGoalSound);
+                Ignore(GameEvent.PRODUCT_TAKEN_BY_VISITOR, PlayGoalSound);
             else if (goalType == LevelGoalType.Likes)
-                Ignore<int>(VisitorOrderController.VISITOR_LIKED, VisitorLiked);
-            Ignore(KitchenUIController.KITCHEN_ACTIVATED, PlayKitchenAmbient);
+                Ignore<int>(GameEvent.VISITOR_LIKED, VisitorLiked);
+            Ignore(GameEvent.KITCHEN_ACTIVATED, PlayKitchenAmbient);
         }
 
         void VisitorLiked(int obj)

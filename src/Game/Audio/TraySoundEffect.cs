@@ -8,7 +8,6 @@ using UnityEngine;
 using Game.Kitchen.Products;
 using Game.Kitchen.Utensils;
 using Game.Kitchen;
-using Game.Kitchen.Events;
 
 namespace Game.Audio
 {

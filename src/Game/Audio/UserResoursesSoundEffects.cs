@@ -26,9 +26,9 @@ namespace Game.Audio
 
         void Start()
         {
-            ListenTo(UserResources.StarsResource.USER_STARS_AMOUNT_CHANGED, OnStarsChange);
-            ListenTo(UserResources.CoinResource.USER_COINS_AMOUNT_CHANGED, OnMoneyChange);
-            ListenTo(UserResources.GemResource.USER_GEMS_AMOUNT_CHANGED, OnCrystalsChange);
+            ListenTo(GameEvent.USER_STARS_AMOUNT_CHANGED, OnStarsChange);
+            ListenTo(GameEvent.USER_COINS_AMOUNT_CHANGED, OnMoneyChange);
+            ListenTo(GameEvent.USER_GEMS_AMOUNT_CHANGED, OnCrystalsChange);
         }
         void OnMoneyChange()
         {

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Extensions;
 using Game.Kitchen.Products;
 using System;
 using System.Collections.Generic;

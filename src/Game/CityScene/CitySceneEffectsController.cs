@@ -1,6 +1,5 @@
 using Core;
 using DG.Tweening;
-using Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

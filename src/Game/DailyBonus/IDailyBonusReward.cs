@@ -1,5 +1,5 @@
 using Game.Rewards;
-using UI.UIEffects.FlyingTweenFabric;
+using static UI.UIEffects.FlyingTweenFabric;
 
 namespace Game.DailyBonus
 {

@@ -18,6 +18,7 @@ using Game.Kitchen.Visitors.Data;
 using Game.Boosters;
 using System;
 using Game.Tutorial;
+using Core.Data.Levels;
 
 namespace Game.Levels
 {

@@ -19,7 +19,6 @@ using Game.Kitchen.Utensils;
 using Game.Kitchen.Visitors;
 using Game.Kitchen.Visitors.Spawning;
 using Game.Levels.Building;
-using Game.Levels.Views;
 using Game.Profiles;
 using UI;
 using UI.Kitchen;

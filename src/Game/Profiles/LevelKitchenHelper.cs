@@ -1,5 +1,4 @@
 using Core.Data.Levels;
-using Core.Main;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -368,6 +368,8 @@ namespace Game.Profiles
       }
       kit.SetUpgradeLevel(upgradeName, level);
       kit.SetUpgradeAsNew(upgradeName, isNew);
+      if (isNew)
+        SetHasNewUpgrades();
       SetDirty();
     }
 

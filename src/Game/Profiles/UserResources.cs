@@ -4,7 +4,6 @@ using UnityEngine;
 using Game.Data;
 using Core.Security;
 using Core;
-using Game.GameEvents;
 
 namespace Game.Profiles
 {
@@ -159,18 +158,18 @@ namespace Game.Profiles
 			}
 		}
 
-        public void ChangeCurrencyAmount(Currency type, int amount,bool notificate)
+        public void ChangeCurrencyAmount(Currency type, int amount,bool changesMustBeShown = true)
         {
             switch (type)
             {
                 case Currency.Gem:
-                    ChangeGemsAmount(amount,notificate);
+                    ChangeGemsAmount(amount,changesMustBeShown);
                     break;
                case Currency.Stars:
-                    ChangeStarsAmount(amount, notificate);
+                    ChangeStarsAmount(amount, changesMustBeShown);
                     break;
                 case Currency.Coins:
-                    ChangeCoinsAmount(amount, notificate);
+                    ChangeCoinsAmount(amount, changesMustBeShown);
                     break;
             }
         }

@@ -48,6 +48,7 @@ namespace Game.Startup
         private int _needDownloadResourcesCount = 0;
         private bool _localizationIsLoaded;
         [SerializeField] private Canvas _parentCanvas = null;
+        [SerializeField] private string assetsBaseUrl = "http://assets.example/hellcooking";
         private LoadingAnalyticsSender _senderAnalytic;
         
         
@@ -57,6 +58,7 @@ namespace Game.Startup
         /// </summary>
         private void Awake()
         {
+            AssetBundlesConfig.SetResourcesUrl(assetsBaseUrl, BuildVersionAndType.CurrentBuildType.ToString(), PlayerPrefs.GetString("customVersion", "latest"), Application.platform);
             if (Profile.main.DeleteProfile)
             {
                 PopupController.main.AddToQueue<LoadingErrorPopup>().UpdateUI("PLEASE_RELOAD_GAME", "", "OK",
@@ -83,6 +85,8 @@ namespace Game.Startup
 
             _senderAnalytic = (LoadingAnalyticsSender) MetricaAnalyticsManager.main.loadingAnalyticsSender;
             LoadGameConfig();
+            if (!Profile.main.AplyGDPR)
+                Instantiate(_gdpr_prefab_window).UserAplyFGPREvent += Profile.main.UserApplyGDPR;
         }
 
         private void LocalizationManagerOnLocalizeEvent()
@@ -97,10 +101,10 @@ namespace Game.Startup
                 game_build_type = BuildType.Store;
             }
 
+            var oldName = source.Google_SpreadsheetName;
             source.Google_SpreadsheetName = "Localization " + game_build_type;
-            // Sources[0] is the object just renamed, so this comparison only holds if the list
-            // entry has changed.
-            if (LocalizationManager.Sources[0].Google_SpreadsheetName != source.Google_SpreadsheetName)
+            // Reload only when this build's sheet differs from the one the source had.
+            if (oldName != source.Google_SpreadsheetName)
             {
                 LocalizationManager.Sources.Remove(LocalizationManager.Sources[0]);
                 LocalizationManager.Sources.Add(source);

@@ -3,12 +3,10 @@ using Core.UI;
 using Game.CityScene.Customization;
 using Game.Dialogs;
 using Game.Profiles;
-using Game.Tasks.Events;
 using Game.Timing;
 using I2.Loc;
 using System;
 using Core;
-using GameKit.Dependencies;
 using UI.City;
 
 namespace Game.Tasks {

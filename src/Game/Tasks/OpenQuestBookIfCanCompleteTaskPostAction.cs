@@ -2,7 +2,6 @@ using Core;
 using Core.UI;
 using System.Linq;
 using Core.Logs;
-using GameKit.Dependencies;
 using UI.City.QuestBook;
 
 namespace Game.Tasks {

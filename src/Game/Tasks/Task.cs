@@ -41,7 +41,7 @@ namespace Game.Tasks {
     private void InitializeConditions() {
       conditions = new List<ITaskCondition>(data.conditions.Count);
       foreach (DTaskCondition c in data.conditions) {
-        if (c.type == TaskConditionType.Star) {
+        if (c.type == TaskConditionType.Stars) {
           StarPrice += c.amount;
         }
         // The factory returns null for unknown types, and that null goes into the list, so IsDone

@@ -8,7 +8,7 @@ namespace Game.Tasks {
   public static class TaskConditionsFabric {
     public static ITaskCondition Create(DTaskCondition conditionData) {
       switch (conditionData.type) {
-        case TaskConditionType.Star:
+        case TaskConditionType.Stars:
           return new StarTaskCondition(conditionData.amount);
       }
 

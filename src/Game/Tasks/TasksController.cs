@@ -8,7 +8,6 @@ using Core;
 using Core.Analytics.CraftOneSignal;
 using Core.Analytics.Metrica;
 using Core.Logs;
-using Core.ObjectFileName;
 using I2.Loc;
 
 namespace Game.Tasks {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 
-namespace Game.UI
+namespace UI.Kitchen
 {
     [System.Serializable]
     public class RedScreenLastTimeEffect

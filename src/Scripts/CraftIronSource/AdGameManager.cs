@@ -1,10 +1,4 @@
 using System;
-using Core.Unity;
-using Debugging;
-using Game.Ads.NoAdsTexts;
-using Game.Core.ServiceLocator;
-using UI.City.NinthCookie;
-using UI.Kitchen.UnfinishedDayDialog;
 using UnityEngine;
 namespace Scripts.CraftIronSource
 {

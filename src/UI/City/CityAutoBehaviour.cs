@@ -57,6 +57,7 @@ namespace UI.City
                 }
 
                 VersionCheckerHelper.CheckedVersionEvent += OnCheckAppVersion;
+                StartCoroutine(VersionCheckerHelper.CheckNewVersion());
 
                 TryStartNotFinishedDialog();
             }

@@ -1,15 +1,12 @@
 using System;
 using Core;
-using Core.Extensions;
 using Game;
 using Game.Attempts;
 using Game.Boosters;
 using Game.Dialogs;
-using Game.Exceptions;
 using I2.Loc;
 using TMPro;
 using UI.City;
-using UI.City.Bank;
 using UI.City.QuestBook;
 using UI.City.Store;
 using UnityEngine;

@@ -2,10 +2,8 @@ using System;
 using Core;
 using Core.Analytics.Metrica;
 using Core.UI;
-using Core.Extensions;
 using Game.Boosters;
 using Game.Dialogs;
-using Game.Exceptions;
 using I2.Loc;
 using TMPro;
 using UnityEngine;
@@ -88,7 +86,7 @@ namespace UI.City
         /// Call this after the popup is queued. It resets the button state, header and callback for
         /// a new use of the popup.
         /// </summary>
-        public void UpdateUI(Action<string> onInputClosed, InputName type, string defaultName, bool enableBtn)
+        public void UpdateUI(Action<string> onInputClosed, InputName type, string defaultName, bool enableBtn = true)
         {
             typeName = type;
             okBtn.interactable = enableBtn;

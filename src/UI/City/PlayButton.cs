@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Core;
 using DG.Tweening;
-using Game.GameObservation;
 using Core.Analytics.Metrica;
 using Game.Profiles;
 using Core.UI;

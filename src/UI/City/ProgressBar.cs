@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Game.Exceptions;
 using TMPro;
 using UI.City;
 using UnityEngine;

@@ -1,14 +1,11 @@
 using Core.UI;
 using Game;
 using Game.Boosters;
-using Game.Data.Costs;
 using Game.Data.Levels;
-using Game.Data.Profile;
 using Game.Levels;
 using Game.Profiles;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace UI.Kitchen

@@ -50,9 +50,8 @@ namespace UI.Kitchen
             foreach(SelectableBoosterItem item in boosterItems)
             {
                 var inUse = behavior.IsBoosterUsed(item.BoosterType);
-                // The initial sync is not animated, so opening the popup shows the current state
-                // straight away.
-                item.Sync(inUse, animated: false);
+                // The pause list recommends no booster.
+                item.Sync(inUse, false);
             }
         }
 

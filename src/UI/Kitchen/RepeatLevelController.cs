@@ -73,10 +73,10 @@ namespace UI.Kitchen
         {
             switch (goalType)
             {
-                case LevelGoalType.COINS:
+                case LevelGoalType.Money:
                     return b == Booster.MasterChef;
-                case LevelGoalType.VISITOR_COUNT:
-                case LevelGoalType.HEARTS:
+                case LevelGoalType.Products:
+                case LevelGoalType.Likes:
                     return b == Booster.JazzBand;
                 default: return false;
             }

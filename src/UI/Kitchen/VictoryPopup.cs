@@ -1,7 +1,7 @@
 using Core.Analytics.Metrica;
 using DG.Tweening;
 using Scripts.CraftIronSource;
-using Scripts.CraftIronSource.CraftAdManager;
+using static Scripts.CraftIronSource.CraftAdManager;
 using System;
 using System.Collections;
 using Core.UI;
@@ -9,6 +9,7 @@ using UI.Kitchen.BoostersDialogs;
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
+using Meta.Levels;
 
 namespace UI.Kitchen
 {

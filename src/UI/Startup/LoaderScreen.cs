@@ -1,11 +1,9 @@
 using System.Collections;
 using Core.AssetsManager;
 using Core.Analytics.Metrica;
-using Core.Analytics.Metrica.UIExtensions;
 using Core.UI;
 using DG.Tweening;
 using Game;
-using Game.Analytics;
 using Game.VersionChecker;
 using TMPro;
 using UnityEngine;

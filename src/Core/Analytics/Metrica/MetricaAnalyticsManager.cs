@@ -69,7 +69,7 @@ namespace Core.Analytics.Metrica
 
         public void ReportEvent(string eventName, Dictionary<string, object> subEvent)
         {
-            if (Game.VersionChecker.BuildVersionAndType.CurrentBuildType == Game.VersionChecker.BuildType.Debug)
+            if (Game.VersionChecker.BuildVersionAndType.CurrentBuildType == Core.BuildType.Dev)
             {
                 return;
             }

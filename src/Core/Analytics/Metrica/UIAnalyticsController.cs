@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Core.Controls;
 using Core.Data.Levels;
-using Core.Meta;
 using Game.Boosters;
 using Game.Data.Levels;
 using Game.Levels;

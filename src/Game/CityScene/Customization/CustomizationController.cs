@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Core;
 using Core.Data;
-using Core.Objectives;
 using Game;
 using Game.CityScene.CityCamera;
 using Game.CityScene.Loading;

@@ -82,7 +82,7 @@ namespace Game.CityScene.Customization
                     _objRenderer.enabled = true;
                     
                     // Rotated variants are found by a "_L" or "_R" suffix on the sprite name.
-                    if (_rotation != ObjectRotation.Normal)
+                    if (_rotation != ObjectRotation.None)
                         spriteName += _rotation == ObjectRotation.Left ? "_L" : "_R";
 
                     // A pending timer means the build is unfinished, so the building effect is
@@ -124,9 +124,9 @@ namespace Game.CityScene.Customization
 
         private void ChangeState(CustomizationState newState, int state)
         {
-            // No sprite, effect None or "Invisible" all hide the object but still advance its
+            // No sprite, effect Invisible or sprite "Invisible" all hide the object but still advance its
             // saved state.
-            if (string.IsNullOrEmpty(newState.SpriteForState) || newState.EffectToState == EffectForState.None ||
+            if (string.IsNullOrEmpty(newState.SpriteForState) || newState.EffectToState == EffectForState.Invisible ||
                 newState.SpriteForState.Equals("Invisible"))
             {
                 Profile.main.SetObjectState(gameObject.name, state, string.Empty);
@@ -141,7 +141,7 @@ namespace Game.CityScene.Customization
             }
             
             string spriteName = newState.SpriteForState;
-            if (_rotation != ObjectRotation.Normal)
+            if (_rotation != ObjectRotation.None)
                 spriteName = newState.SpriteForState + (_rotation == ObjectRotation.Left ? "_L" : "_R");
             
             var sprite = _states.Find(s => s.name.Equals(spriteName));

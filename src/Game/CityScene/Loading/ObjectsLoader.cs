@@ -11,7 +11,6 @@ using Newtonsoft.Json.Linq;
 using CookingQueen.Scripts.Game.CityScene.IsometricView;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Serialization;
 using Object = UnityEngine.Object;
 
 namespace Game.CityScene.Loading

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Core;
-using GameKit.Dependencies;
 using UnityEngine;
 
 namespace Game.Kitchen.Core {

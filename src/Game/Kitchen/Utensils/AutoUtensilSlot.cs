@@ -156,7 +156,7 @@ namespace Game.Kitchen.Utensils {
                         // The flag is consumed, so one tap yields at most one product.
                         if (userWantRemoveProduct) {
                                 userWantRemoveProduct = false;
-                                return new OrderedProduct(product.uniqueId);
+                                return new OrderedProduct(product.uniqueId, false);
                         }
 
                         return null;
@@ -170,7 +170,7 @@ namespace Game.Kitchen.Utensils {
                                 // The slot's own renderer stays hidden until the consume animation
                                 // ends, so the dish is not drawn twice.
                                 slotRenderer.enabled = false;
-                                target.OnProductTransferStarted(new OrderedProduct(product.uniqueId));
+                                target.OnProductTransferStarted(new OrderedProduct(product.uniqueId, false));
                                 PlayConsumeAnimation(target, () => {
                                         slotRenderer.enabled = true;
                                         target.OnProductTransferCompleted();

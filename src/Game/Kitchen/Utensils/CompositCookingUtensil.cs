@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using System.Linq;
 using System;
-using Game.Kitchen.Input.ActivityHandler;
+using static Game.Kitchen.Input.ActivityHandler;
 using Core;
 using Game.Kitchen.Utensils.Animations;
 using Game.Kitchen.Core;

@@ -3,9 +3,7 @@ using UnityEngine;
 using Game.Kitchen.Input;
 using Game.Kitchen.Products;
 using Game.Kitchen.Utensils.Animations;
-using UniRx;
 using Core;
-using Game.Utilities;
 
 namespace Game.Kitchen.Utensils
 {

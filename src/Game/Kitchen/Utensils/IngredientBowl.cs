@@ -1,6 +1,7 @@
 using Game.Kitchen.Products;
 using Game.Levels;
 using UnityEngine;
+using Game.Kitchen.Core;
 
 namespace Game.Kitchen.Utensils
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using Core;
 using Game.Kitchen.Utensils.Animators;
 
-using Utilities;
 using Game.Audio;
 using Game.Kitchen.Utensils.Animations;
 using Game.Kitchen.Core;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Core;
-using Utilities;
-using Game.Utilities;
 using Game.Kitchen.Utensils.Animators;
 using Game.Kitchen.Core;
 using Game.Kitchen.Products;

@@ -6,7 +6,6 @@ using Game.Kitchen.Orders;
 using Game.Kitchen.Products;
 using Game.Kitchen.Visitors.Animations;
 using Game.Kitchen.Visitors.Data;
-using Game.Kitchen.Visitors.Layout;
 using Game.Kitchen.Visitors.Spawning;
 using Game.Levels;
 using Game.Timing;

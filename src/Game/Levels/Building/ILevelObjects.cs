@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.Analytics;
 using Core.Analytics.Metrica.Data;
-using UI.Analytics;
 using UI.Kitchen;
 
 namespace Game.Levels.Building

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Game.Dialogs;
 using Game.Kitchen;
-using Actor.Kostul;
 using Game.Profiles;
 using I2.Loc;
 using System.Collections.Generic;

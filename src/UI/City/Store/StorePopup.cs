@@ -4,6 +4,7 @@ using Core.UI;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
+using Core;
 
 namespace UI.City.Store
 {
@@ -111,7 +112,7 @@ namespace UI.City.Store
 		/// If the requested page is locked, the neighbour before it is opened, or the one after
 		/// when it is first.
 		/// </summary>
-		public void UpdateUI(StorePageType pageType, Action onCloseAction)
+		public void UpdateUI(StorePageType pageType, Action onCloseAction = null)
 		{
 			var pageNumber = pages.FindIndex(p => p.type == pageType);
 			if (!pages[pageNumber].isAvailable)

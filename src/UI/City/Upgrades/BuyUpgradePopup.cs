@@ -1,13 +1,10 @@
 using Core;
 using Core.Data;
-using Core.Extensions;
 using Core.UI;
 using Game.Kitchen.Upgrades;
 using Game.Kitchen.Upgrades.Behaviour;
 using TMPro;
-using UI.City.Quest;
 using UI.City.QuestBook;
-using UI.City.Start;
 using UI.City.Store;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using Game;
 using Game.Data;
 using Game.Kitchen.Upgrades.Behaviour;
 using Game.Kitchen.Upgrades.Data;
-using Game.Quests.Objectives;
 using TMPro;
 using UnityEngine;
 using UI.City.Upgrades;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Core.Meta;
 using Game;
 using Game.Boosters;
 using Game.Profiles;

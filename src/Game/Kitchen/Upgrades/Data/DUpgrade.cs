@@ -1,5 +1,4 @@
 using GameKit.Data;
-using GameKit.Utilities;
 using Game.Profiles;
 using Core.Data;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System.Collections;
 using Core;
-using SpriteGlow;
 using Spine.Unity;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Game.Kitchen.Utensils.Animators
 {

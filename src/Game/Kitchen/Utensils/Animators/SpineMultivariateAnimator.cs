@@ -1,6 +1,5 @@
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Game.Kitchen.Utensils.Animators
 {

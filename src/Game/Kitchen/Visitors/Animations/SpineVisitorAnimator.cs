@@ -30,7 +30,7 @@ namespace Game.Kitchen.Visitors.Animations {
     /// </summary>
     /// <param name="animationName">Name of animation which should be played.</param>
     /// <param name="timeScale">World timescale of animation.</param>
-    public void Play(string animationName, float timeScale) {
+    public void Play(string animationName, float timeScale = 1f) {
       // Clearing the track and resetting slots first keeps attachments or colors keyed by the
       // previous animation from leaking into the new one.
       animator.AnimationState.ClearTrack(0);

@@ -71,13 +71,13 @@ namespace Game.Kitchen.Visitors.Animations {
                 public void SetAngryAnimation(string mainAnimationName, string idleAnimationName) {
                         var angryPlayer = new VisitorAnimationPlayer(new[] { mainAnimationName, idleAnimationName }, animator);
                         angryTrack = new VisitorAnimationTrack(new DynamicVisitorAnimation(null,
-                                angryPlayer), "angryTrack");
+                                angryPlayer, null), "angryTrack");
                 }
 
                 public void SetAngryMoveAnimation(string animationName) {
                         var angryLeavingPlayer = new VisitorAnimationPlayer(new[] { animationName }, animator);
                         leaveKitchenAngryTrack = new VisitorAnimationTrack(new DynamicVisitorAnimation(null,
-                                angryLeavingPlayer), "leaveKitchenAngryTrack");
+                                angryLeavingPlayer, null), "leaveKitchenAngryTrack");
                 }
 
                 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Core;
-using Game.Arcade;
 
 namespace Game.Kitchen.Visitors.Data
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Core;
 using Core.Data.Levels;
-using Game.Arcade;
 using Game.Data.Levels;
 using Game.Kitchen.Orders;
 

@@ -1,0 +1,9 @@
+namespace Game.Kitchen.Input
+{
+    /// <summary>
+    /// Marks an object that takes taps; ITochUpIteractive and ITouchDownIteractive say how.
+    /// </summary>
+    public interface IInteractiveObject
+    {
+    }
+}
