@@ -231,7 +231,9 @@ namespace UnityEngine
         private void DestroyTree()
         {
             foreach (var child in transform.children.ToArray()) child.gameObject.DestroyTree();
-            foreach (var component in components.ToArray()) component.DestroyComponent();
+            // The Transform goes last, so OnDestroy can still reach it.
+            foreach (var component in components.Skip(1).ToArray()) component.DestroyComponent();
+            transform.DestroyComponent();
             destroyed = true;
             all.Remove(this);
         }

@@ -41,7 +41,7 @@ namespace UnityEngine
             Rigidbody2D.Simulate(Time.deltaTime);
             foreach (var behaviour in behaviours.ToArray())
             {
-                if (behaviour.started || behaviour.destroyed || !behaviour.isActiveAndEnabled) continue;
+                if (behaviour.started || behaviour.destroyed || !behaviour.isActiveAndEnabled || IsBeingDestroyed(behaviour)) continue;
                 behaviour.started = true;
                 var result = Messages.Send(behaviour, "Start");
                 if (result is System.Collections.IEnumerator routine && !behaviour.destroyed && behaviour.gameObject.activeInHierarchy) behaviour.StartCoroutine(routine);
@@ -103,7 +103,7 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.all.ToArray())
             {
-                if (go.transform.parent == null) go.DestroyNow();
+                if (!go.destroyed && go.transform.parent == null) go.DestroyNow();
             }
             GameObject.all.Clear();
             behaviours.Clear();
@@ -114,6 +114,13 @@ namespace UnityEngine
             isQuitting = false;
             Time.Reset();
             SceneManagement.SceneManager.Reset();
+        }
+
+        // As in the engine, a behaviour destroyed (or on an object destroyed) before its first frame never starts.
+        private static bool IsBeingDestroyed(MonoBehaviour behaviour)
+        {
+            return pendingDestroys.Any(p => p.Value <= Time.time && !p.Key.destroyed && (ReferenceEquals(p.Key, behaviour)
+                || (p.Key is GameObject go && behaviour.transform.IsChildOf(go.transform))));
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)
@@ -127,7 +134,8 @@ namespace UnityEngine
             runtimeInitialized = true;
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                if (assembly.IsDynamic) continue;
+                // Only the engine's assembly and those built on it hold such methods (others may not even resolve).
+                if (assembly.IsDynamic || (assembly != typeof(PlayerLoop).Assembly && !assembly.GetReferencedAssemblies().Any(a => a.Name == "UnityEngine"))) continue;
                 Type[] types;
                 try
                 {

@@ -38,7 +38,7 @@ namespace Game.Attempts
             {
                 // Once the timer has elapsed, secondsToEnd is the time since its end. The +1
                 // counts the attempt due at the end itself. With a cooldown of 60 and 130 s
-                // elapsed: count = 130 / 60 + 1 = 3, and the new timer gets 130 + 60 - 180 = 10 s.
+                // elapsed: count = 130 / 60 + 1 = 3, and the new timer gets 180 - 130 = 50 s.
                 int elapsedTime = (int)Mathf.Abs(restoringTimer.secondsToEnd);
                 int count = elapsedTime / RESTORE_ATTEMPT_WAIT_TIME + 1;
 
@@ -48,9 +48,8 @@ namespace Game.Attempts
                 // CreateTimer returns null when the restored attempts fill the profile.
                 restoringTimer = CreateTimer
                 (
-                    elapsedTime 
-                    + RESTORE_ATTEMPT_WAIT_TIME 
-                    - RESTORE_ATTEMPT_WAIT_TIME * count
+                    RESTORE_ATTEMPT_WAIT_TIME * count
+                    - elapsedTime
                 );
             }
             else

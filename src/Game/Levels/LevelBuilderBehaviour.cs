@@ -226,11 +226,10 @@ namespace Game.Levels
 		public List<ILevelCondition> GetLevelConditions(ConditionLevel conditions)
 		{
 			List<ILevelCondition> conditionList = new List<ILevelCondition>(3);
-			// Loops over every enum value. A zero-valued member, if there is one, passes HasFlag
-			// and is sent to GetConditionByType, which throws for any value it does not handle.
+			// Loops over every enum value; None passes HasFlag, so it is skipped.
 			foreach (ConditionLevel level in Enum.GetValues(typeof(ConditionLevel)))
 			{
-				if (conditions.HasFlag(level))
+				if (level != ConditionLevel.None && conditions.HasFlag(level))
 				{
 					conditionList.Add(GetConditionByType(level));
 				}

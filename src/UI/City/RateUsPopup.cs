@@ -34,7 +34,7 @@ namespace UI.City
 
         protected override void InitUI()
         {
-            raitBtns = btnsParent.GetComponentsInChildren<Button>();
+            raitBtns = btnsParent.GetComponentsInChildren<Button>(true);
             // The callback receives whether the player picked any star.
             onClosed += CallOnClosedAction;
             onStartOpened += MetricaAnalyticsManager.main.SendRateUsIsShownEvent;

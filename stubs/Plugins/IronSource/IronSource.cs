@@ -170,6 +170,12 @@ public class IronSourceEvents : MonoBehaviour
     public static event Action onRewardedVideoAdClosedEvent;
     public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
 
+    // As the SDK's own: the object holding the events is kept across scene loads.
+    private void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+
     internal static void RaiseAvailabilityChanged(bool available)
     {
         Debug.Log("IronSource: rewarded video available: " + available);

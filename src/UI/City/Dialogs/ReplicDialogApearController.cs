@@ -48,6 +48,7 @@ namespace UI.City.Dialogs
             {
                 Debug.LogError($"No Locale for : {textID}");
                 _textMeshPro.text = $"No Locale for : {textID}";
+                IsReplicFinished = true;
                 _replickFinishde?.Invoke();
                 return;
             }

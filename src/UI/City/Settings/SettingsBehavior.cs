@@ -75,10 +75,10 @@ namespace UI.City.Settings
 			{
 				var langCode = LocalizationManager.GetLanguageCode(languages[index]);
 				Debug.Log("Change LanguageCode to " + langCode);
-				LocalizationManager.SetLanguageAndCode(languages[index], langCode);
 				// The game quits once the new language has been applied; the handler removes
 				// itself first so it runs once.
 				LocalizationManager.OnLocalizeEvent += LocalizationManagerOnLocalizeEvent;
+				LocalizationManager.SetLanguageAndCode(languages[index], langCode);
 			}
 		}
 		private void LocalizationManagerOnLocalizeEvent()

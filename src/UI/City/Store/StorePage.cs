@@ -36,7 +36,7 @@ namespace UI.City.Store
 			{
 				if (slotsVar == null)
 				{
-					slotsVar = GetComponentsInChildren<StoreSlot>();
+					slotsVar = GetComponentsInChildren<StoreSlot>(true);
 				}
 				return slotsVar;
 			}
@@ -44,7 +44,7 @@ namespace UI.City.Store
 
 		public void CreateSlots()
 		{
-			var slotCreators = GetComponentsInChildren<StoreSlotCreator>();
+			var slotCreators = GetComponentsInChildren<StoreSlotCreator>(true);
 			foreach (var creator in slotCreators)
 			{
 				creator.CreateSlot(slotPrefab);

@@ -48,7 +48,7 @@ namespace Core.Analytics.Metrica.Data
             // Adds each flag set in Conditions after the goal type, e.g. "Score ,A ,B".
             foreach (ConditionLevel condition in Enum.GetValues(typeof(ConditionLevel)))
             {
-                if (level.Conditions.HasFlag(condition))
+                if (condition != ConditionLevel.None && level.Conditions.HasFlag(condition))
                 {
                     goalConditionString += " ," + condition;
                 }

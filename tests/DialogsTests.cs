@@ -1,0 +1,166 @@
+using System.Linq;
+using Core;
+using Core.UI;
+using Game;
+using Game.Dialogs;
+using Game.Profiles;
+using Game.Tasks;
+using Game.Tutorial;
+using Game.Tutorial.Settings;
+using NUnit.Framework;
+using TMPro;
+using UI;
+using UI.City;
+using UI.City.Dialogs;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Tests
+{
+    /// <summary>Jobs: character dialogs; name input with its validator.</summary>
+    public class DialogsTests : CityPopupsTest
+    {
+        protected override TutorialBlocksSettings TutorialSettings()
+        {
+            var settings = base.TutorialSettings();
+            settings.dialogTutorials.Add(new TutorialBlockData { id = "DialogTutorial" });
+            return settings;
+        }
+
+        private static string Text(DialogPopup dialog)
+        {
+            return ((TMP_Text)Get(Get(dialog, "_replicTeleType"), "_textMeshPro")).text;
+        }
+
+        [Test]
+        public void ADialogShowsItsReplicasInOrderThenStartsItsTaskAndTutorial()
+        {
+            Term("Dialogs/Dialog3_1", "Welcome to the cafe!");
+            var dialog = AddDialogPopup();
+            WakePopups(popupsRoot);
+            var finished = 0;
+
+            GameState.main.dialogsController.ShowDialog("Dialog3", () => finished++);
+            StepUntil(() => IsOpened(dialog));
+            Assert.AreEqual("Welcome to the cafe!", Text(dialog));
+            dialog.OnClickHandler();
+            dialog.OnClickHandler();
+            Assert.AreEqual("No Locale for : Dialog3_2", Text(dialog));
+            Assert.AreEqual("Dialog3", Profile.main.notFinishDialog);
+            ClickThrough(dialog);
+            StepUntil(() => !dialog.gameObject.activeSelf);
+
+            Assert.AreEqual(1, finished);
+            Assert.IsTrue(GameState.main.TasksController.ById("2") != null);
+            Assert.AreEqual("", Profile.main.notFinishDialog);
+            var block = (TutorialBlock)Get(Singleton<TutorialController>.main, "tutorialBlock");
+            Assert.AreEqual("DialogTutorial", ((TutorialBlockData)Get(block, "data")).id);
+        }
+
+        [Test]
+        public void AnUnfinishedDialogIsShownAgainAfterTheNextStart()
+        {
+            AddDialogPopup();
+            WakePopups(popupsRoot);
+            GameState.main.dialogsController.ShowDialog("Dialog3");
+            Step();
+
+            PlayerLoop.Reset();
+            ResetGameStatics();
+            StartCity();
+            var dialog = AddDialogPopup();
+            WakePopups(popupsRoot);
+            GameState.main.dialogsController.ShowDialogAfterLoadGame(Profile.main.notFinishDialog);
+            StepUntil(() => IsOpened(dialog));
+            ClickThrough(dialog);
+            StepUntil(() => !dialog.gameObject.activeSelf);
+
+            Assert.IsTrue(GameState.main.TasksController.ById("2") != null);
+            Assert.AreEqual("", Profile.main.notFinishDialog);
+        }
+
+        /// <summary>Refused: a dialog whose lock task is not done, one asked while another is open, an unknown id.
+        /// Each still runs its caller's callback; an unfinished dialog whose task is already active is dropped.</summary>
+        [Test]
+        public void ADialogIsRefusedWhileLockedOrAnotherIsOpen()
+        {
+            var dialog = AddDialogPopup();
+            WakePopups(popupsRoot);
+            var dialogs = GameState.main.dialogsController;
+            var refused = 0;
+
+            dialogs.ShowDialog("Dialog2", () => refused++);
+            dialogs.ShowDialog("Dialog3");
+            dialogs.ShowDialog("Dialog1", () => refused++);
+            dialogs.ShowDialog("NoSuchDialog", () => refused++);
+
+            Assert.AreEqual(3, refused);
+            Assert.AreEqual("Dialog3", Profile.main.notFinishDialog);
+            GameState.main.TasksController.ActivateTask("1");
+            Profile.main.SetDialogId("Dialog2");
+            dialogs.ShowDialogAfterLoadGame("Dialog2");
+            Assert.AreEqual("", Profile.main.notFinishDialog);
+        }
+
+        [Test]
+        public void ATypedNameIsSavedAndTheTaskGoesOn()
+        {
+            var input = AddInputPopup();
+            WakePopups(popupsRoot);
+            var action = new InputPostAction(InputName.Pet);
+            var done = 0;
+            action.DoneActionEvent += () => done++;
+
+            action.DoAction();
+            StepUntil(() => IsOpened(input));
+            var field = (TMP_InputField)Get(input, "input");
+            Assert.AreEqual("Puppy", field.text);
+            field.text = "Rex";
+            input.OnOkButtonClick();
+            Step(20);
+
+            Assert.AreEqual("Rex", Profile.main.PetName);
+            Assert.AreEqual(1, done);
+        }
+
+        /// <summary>Clearing the default name disables OK below three letters, and closing with no name keeps the old one.</summary>
+        [Test]
+        public void AnEmptyNameIsRefused()
+        {
+            var input = AddInputPopup();
+            WakePopups(popupsRoot);
+            new InputPostAction(InputName.Player).DoAction();
+            StepUntil(() => IsOpened(input));
+            var field = (TMP_InputField)Get(input, "input");
+            var ok = (Button)Get(input, "okBtn");
+
+            field.Select();
+            Assert.AreEqual("", field.text);
+            Assert.IsFalse(ok.interactable);
+            field.text = "Al";
+            Assert.IsFalse(ok.interactable);
+            field.text = "";
+            input.Close();
+            Step(20);
+
+            Assert.AreEqual("Master", Profile.main.PlayerName);
+        }
+
+        [Test]
+        public void TheValidatorTakesOnlyWordsWithSingleSpacesUpToTheLimit()
+        {
+            var validator = ScriptableObject.CreateInstance<PlayerNameValidator>();
+            string Type(string typed)
+            {
+                var text = "";
+                var pos = 0;
+                foreach (var ch in typed) validator.Validate(ref text, ref pos, ch);
+                return text;
+            }
+
+            Assert.AreEqual("Bob Lee", Type("Bob Lee"));
+            Assert.AreEqual("Bob Lee", Type(" Bob  Lee!"));
+            Assert.AreEqual("Abcdefghijkl", Type("Abcdefghijklmn"));
+        }
+    }
+}

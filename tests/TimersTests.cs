@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using Game.Profiles;
+using Game.Timing;
+using NUnit.Framework;
+using UnityEngine;
+
+namespace Tests
+{
+    public class TimersTests : GameTest
+    {
+        /// <summary>
+        /// The app goes to the background (the clock saves itself), the device runs on for the given time, and the
+        /// game starts again. The clock counts the device's uptime, not frames, and a saved play time of 0 means a
+        /// first launch, so some real time is played first.
+        /// </summary>
+        private static void CloseAndStartAgain(long deviceRanWhileClosedMs = 0)
+        {
+            System.Threading.Thread.Sleep(10);
+            PlayerLoop.SendApplicationPause(true);
+            PlayerPrefs.SetString("CLOSE_UPTIME", (long.Parse(PlayerPrefs.GetString("CLOSE_UPTIME")) - deviceRanWhileClosedMs).ToString());
+            PlayerLoop.Reset();
+            ResetGameStatics();
+        }
+
+        [Test]
+        public void LongRunningTimerRunsWithFramesAndSurvivesARestart()
+        {
+            var ticks = new List<float>();
+            var timer = InGameTimers.main.CreateTimer("life_video_timer", 2);
+            timer.Run((left, part) => ticks.Add(left), null);
+            Step(30);
+            Assert.AreEqual(1f, ticks[ticks.Count - 1], 0.1f);
+
+            CloseAndStartAgain();
+            var again = InGameTimers.main.GetTimer("life_video_timer");
+            Assert.AreNotSame(timer, again);
+            Assert.AreEqual(timer.startTime, again.startTime);
+            Assert.IsFalse(again.elapsed);
+            var elapsed = false;
+            again.Run(null, () => elapsed = true);
+            Step(50);
+            Assert.IsFalse(elapsed);
+            StepUntil(() => elapsed, 15);
+        }
+
+        [TestCase(61000, true, TestName = "Device time while the game was closed counts")]
+        [TestCase(-3600000, false, TestName = "A reboot while the game was closed adds nothing")]
+        public void TimeWhileClosedCountsOnlyOnTheSameDeviceUptime(long deviceRanWhileClosedMs, bool elapsed)
+        {
+            InGameTimers.main.CreateTimer("attempt_timer", 60);
+            CloseAndStartAgain(deviceRanWhileClosedMs);
+            Assert.AreEqual(elapsed, InGameTimers.main.GetTimer("attempt_timer").elapsed);
+        }
+
+        [Test]
+        public void WithoutTheTimeServerTheClockKeepsDeviceTime()
+        {
+            var clock = SecureTimeManager.main;
+            Set(clock, "ntpTimeAtLaunch", 5000L);
+            Step(2);
+            Assert.AreEqual(0L, Get(clock, "ntpTimeAtLaunch"));
+            Assert.Less(clock.GetGameDurationMilliseconds(), 1000);
+        }
+    }
+}
