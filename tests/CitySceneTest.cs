@@ -39,8 +39,6 @@ namespace Tests
             // The version check's statics load once per process.
             SetStatic(typeof(VersionCheckerHelper), "gotUpdateInfo", false);
             SetStatic(typeof(VersionCheckerHelper), "handlerCheckUpdates", null);
-            typeof(SoundVolumeController).TypeInitializer.Invoke(null, null);
-            SetStatic(typeof(GlobalSettings), "instance", null);
             var settings = ScriptableObject.CreateInstance<GlobalSettings>();
             settings.uiSettings = new UISettings { popupScalingTime = 0.1f, popupFadeOutTime = 0.05f, playButtonAnimationDelay = 3f };
             settings.boostersUnlockLevel = "2";

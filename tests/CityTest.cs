@@ -56,7 +56,6 @@ namespace Tests
             errors.Clear();
             Application.logMessageReceived += OnLog;
             AssetBundle.UnloadAllAssetBundles(true);
-            SetStatic(typeof(GlobalSettings), "instance", null);
             SetStatic(typeof(SceneLoader), "SceneBuilder", null);
             SetStatic(typeof(SceneLoader), "loaderScreen", null);
             Input.touchSupported = true;

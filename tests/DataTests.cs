@@ -5,6 +5,7 @@ using Core.Data;
 using Game.Attempts;
 using Game.Kitchen.Data;
 using GameKit.Data;
+using GameKit.Data.Provider;
 using NUnit.Framework;
 using UnityEngine;
 
@@ -44,9 +45,12 @@ namespace Tests
         {
             Cache("DKitchen", "[{\"Kitchen\":\"Pancakes\",\"GoldPerLike\":5},{\"Kitchen\":\"Burgers\",\"GoldPerLike\":7}]");
             Cache("DAttemptRestore", "{\"PriceRestore\":12,\"RestoreCooldown\":600,\"VideoCooldown\":40}");
-            IDataStorage_Ready();
+            IDataStorage ready = null;
+            DataManager.SubscribeWnehDataReady(d => ready = d);
+            DataManager.LoadDataAtStartGame();
 
             var data = DataManager.Data;
+            Assert.AreSame(data, ready);
             Assert.AreEqual(7, data.ById<DKitchenJson>("Burgers").GoldPerLike);
             Assert.IsNull(data.ById<DKitchenJson>("Pizza"));
             Assert.AreEqual(2, data.Count<DKitchenJson>());
@@ -56,12 +60,32 @@ namespace Tests
             Assert.AreEqual(12, data.ById<DAttemptRestore>("any").Price);
         }
 
-        private static void IDataStorage_Ready()
+        [Test]
+        public void ATableWithADuplicateIdKeepsItsEarlierRowsAndLogsTheId()
         {
-            GameKit.Data.Provider.IDataStorage ready = null;
-            DataManager.SubscribeWnehDataReady(d => ready = d);
+            var provider = new JsonDataProvider<DKitchenJson>();
+            provider.LoadConfigData("[{\"Kitchen\":\"Pancakes\"}]");
+
+            provider.LoadConfigData("[{\"Kitchen\":\"Burgers\"},{},{\"Kitchen\":\"Burgers\"}]");
+
+            Assert.IsNotNull(provider["Pancakes"]);
+            Assert.IsNull(provider["Burgers"]);
+            Assert.AreEqual(new[] { "UniqueID dublicate: Burgers for DKitchenJson" }, errors);
+        }
+
+        [Test]
+        public void TablesTheCacheCannotGiveAreLoggedAndLeftOut()
+        {
+            Cache("DKitchen", "[{\"Kitchen\":");
+            Cache("DAttemptRestore", "{\"PriceRestore\":12}");
+
             DataManager.LoadDataAtStartGame();
-            Assert.AreSame(DataManager.Data, ready);
+
+            Assert.AreEqual(0, DataManager.Data.Count<DKitchenJson>());
+            Assert.AreEqual(12, DataManager.Data.First<DAttemptRestore>().Price);
+            Assert.That(errors, Has.Some.StartsWith("[Data] Config DKitchen can't be read as DKitchenJson"));
+            Assert.That(errors, Has.Member("[Data] Required config DBoostersInfo for DBoostersInfo is missing"));
+            Assert.That(errors, Has.None.Contains("Required config DUpgrades"));
         }
     }
 }

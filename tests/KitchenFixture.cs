@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Core;
 using Core.AssetsManager;
@@ -151,6 +152,69 @@ namespace Tests
             level = builder.GetComponent<LevelController>();
         }
 
+        protected ComplexProduct pancake;
+        protected IndependentCookingUtensil cookerPrefab;
+        protected Tray trayPrefab;
+
+        /// <summary>
+        /// Puts on the table a stove that cooks the dough and a tray that makes cooked dough a pancake, each under its
+        /// own upgrade opened with the kitchen (rows "pancakes_stoves_upgrades_1", "pancakes_trays_upgrades_1"), and
+        /// makes the dough bowl the pancake's base, so visitors order pancakes. Call before <see cref="StartKitchen"/>.
+        /// </summary>
+        protected void CookPancakes()
+        {
+            stovePrefab.containsProductBase = true;
+            pancake = Asset<ComplexProduct>("pancake");
+            pancake.canBeOrdered = true;
+            pancake.transitions = new ProductTransition[0];
+
+            cookerPrefab = Make<IndependentCookingUtensil>("stove", prefabs);
+            var sound = cookerPrefab.gameObject.AddComponent<Game.Audio.CookingUtensilSound>();
+            Set(sound, "cookedDoneKey", "COOKED");
+            Set(sound, "putProductKey", "PUT");
+            Set(sound, "spoiledSoundKey", "SPOILED");
+            var timer = Make<CookingTimer>("Timer", cookerPrefab.transform);
+            var clock = new[] { "bg_static", "bg_anim", "bg_anim_colour", "timer_cook", "timer_burn" };
+            timer.animationBackground = Spine<SkeletonAnimation>(timer.transform, clock);
+            timer.animationForeground = Spine<SkeletonAnimation>(timer.transform, clock);
+            var food = Make<Game.Kitchen.Utensils.Animators.SpriteCookingUtensilAnimator>("Food", cookerPrefab.transform);
+            Blank(food);
+            cookerPrefab.transitions = new[] { new CookingTransition { rawProduct = dough, timer = timer, animation = food } };
+
+            var tray = new GameObject("tray");
+            tray.transform.SetParent(prefabs, false);
+            var skeleton = Spine<SkeletonAnimation>(tray.transform, "empty", "pancake");
+            var data = skeleton.skeletonDataAsset;
+            UnityEngine.Object.DestroyImmediate(skeleton.gameObject);
+            SkeletonRenderer.AddSpineComponent<SkeletonAnimation>(tray, data);
+            trayPrefab = tray.AddComponent<Tray>();
+            trayPrefab.emptyAnimation = "empty";
+            trayPrefab.posssibleProductBases = new[] { new ProductTransition { ingredient = dough, useCookedIngredient = true, resultProduct = pancake } };
+            tray.GetComponent<Game.Audio.TraySoundEffect>().specialSounds = new Game.Audio.TraySoundEffect.TrayClipSettings[0];
+            tray.GetComponent<Game.Audio.TraySoundEffect>().defaultClipKey = "TRAY";
+
+            AddUpgrade("stoves_upgrades", cookerPrefab, new Vector3(0, -1, 0));
+            AddUpgrade("trays_upgrades", trayPrefab, new Vector3(1, -1, 0));
+        }
+
+        /// <summary>A one-level upgrade of the kitchen that puts the utensil on the table at that place.</summary>
+        protected void AddUpgrade(string name, Utensil utensil, Vector3 position)
+        {
+            var upgrade = Asset<SingleUtensilUpgrade>(name);
+            upgrade.levels.Add(new SingleUpgradeLevel { utensil = utensil });
+            kitchen.upgradesPack.upgrades = kitchen.upgradesPack.upgrades.Append(upgrade).ToArray();
+            kitchen.table.layout.elements = kitchen.table.layout.elements
+                .Append(new LayoutElement { usedUtensil = utensil, position = position, scale = 1 }).ToArray();
+        }
+
+        /// <summary>A finger's tap on the object, as the event system hands it to the object's pointer handlers.</summary>
+        protected static void Tap(Component target)
+        {
+            var pointer = new PointerEventData(EventSystem.current);
+            foreach (var handler in target.GetComponentsInChildren<IPointerDownHandler>()) handler.OnPointerDown(pointer);
+            foreach (var handler in target.GetComponentsInChildren<IPointerUpHandler>()) handler.OnPointerUp(pointer);
+        }
+
         /// <summary>A term of the localization source, in English.</summary>
         protected static void Term(string term, string text)
         {
@@ -209,6 +273,12 @@ namespace Tests
             Set(point, "angryBlowAnimation", Spine<SkeletonAnimation>(point.transform, "animation"));
             var bubble = UI<SpriteRenderer>("Bubble", point.transform).gameObject.AddComponent<VisitorOrderRenderer>();
             Blank(bubble);
+            bubble.orderItemRenderers = new OrderRenderer[3];
+            for (var i = 0; i < bubble.orderItemRenderers.Length; i++)
+            {
+                bubble.orderItemRenderers[i] = Make<OrderRenderer>("Item" + i, bubble.transform);
+                Blank(Make<SpriteRenderer>("Received", bubble.orderItemRenderers[i].transform).gameObject.AddComponent<OrderItemReceivedAnimation>());
+            }
             Make<SpriteRenderer>("TimeBar", point.transform).gameObject.AddComponent<Game.Timing.UI.VerticalTimeBar>();
             var money = Make<MoneyAnimation>("Money", point.transform);
             Set(money, "_moneySpine", Spine<SkeletonAnimation>(money.transform, "money_drop", "money_idle"));

@@ -15,6 +15,7 @@ namespace Tests
         [Test]
         public void LevelPartsHearTheBusAndStopForThePause()
         {
+            // A level as InitLevel leaves it: its goal's money counter listens to the bus.
             var goal = new MoneyLevelGoal(100);
             var level = Set(Set(Make<LevelController>(), "levelGoal", goal), "conditions", new List<ILevelCondition>());
             var money = goal.GetMoneyCounter();

@@ -20,14 +20,6 @@ namespace Tests
     {
         private const string Configs = "/android/release/latest/configuration/";
 
-        /// <summary>GlobalSettings keeps the asset it loaded once per process; each start here is a new process.</summary>
-        [SetUp]
-        [TearDown]
-        public void ForgetGlobalSettings()
-        {
-            SetStatic(typeof(GlobalSettings), "instance", null);
-        }
-
         [Test]
         public void StartDownloadsTheTablesOnceAndTakesThemFromTheCacheNextTime()
         {
@@ -46,7 +38,6 @@ namespace Tests
                 PlayerLoop.Reset();
                 Resources.Clear();
                 ResetGameStatics();
-                ForgetGlobalSettings();
                 StartGame(server, () => SceneLoaderScreen() != null);
 
                 Assert.AreEqual(2, DataManager.Data.Count<DKitchenJson>());

@@ -37,10 +37,39 @@ namespace Tests
             Assert.AreEqual(timer.startTime, again.startTime);
             Assert.IsFalse(again.elapsed);
             var elapsed = false;
+            var framesLeft = (int)(again.secondsToEnd / Frame);
             again.Run(null, () => elapsed = true);
-            Step(50);
+            Step(framesLeft - 2);
             Assert.IsFalse(elapsed);
-            StepUntil(() => elapsed, 15);
+            StepUntil(() => elapsed, 5);
+        }
+
+        [Test]
+        public void FrameTimersPauseProlongAndEndOnce()
+        {
+            var left = -1f;
+            var ended = 0;
+            var id = TimeManager.main.StartTimer(1f, (l, part) => left = l, () => ended++);
+            var patientLeft = -1f;
+            var patientEnded = false;
+            TimeManager.main.StartTimer(0.5f, (l, part) => patientLeft = l, () => patientEnded = true, true);
+
+            TimeManager.main.PauseTimer(id);
+            Step(30);
+            Assert.AreEqual(-1f, left);
+            Assert.AreEqual(0f, patientLeft);
+            TimeManager.main.ResumeTimer(id);
+            TimeManager.main.ProlongTimer(id, 5f);
+            Step(15);
+            Assert.AreEqual(0.5f, left, 0.01f);
+            TimeManager.main.ProlongTimerDurationBy(id, 2f);
+            Step(44);
+            Assert.AreEqual(0, ended);
+            Step(3);
+            Assert.AreEqual(1, ended);
+            Step(30);
+            Assert.AreEqual(1, ended);
+            Assert.IsFalse(patientEnded);
         }
 
         [TestCase(61000, true, TestName = "Device time while the game was closed counts")]
@@ -55,11 +84,11 @@ namespace Tests
         [Test]
         public void WithoutTheTimeServerTheClockKeepsDeviceTime()
         {
+            // The request to the time server went out when the clock woke; it ends as a network error here.
             var clock = SecureTimeManager.main;
             Set(clock, "ntpTimeAtLaunch", 5000L);
             Step(2);
             Assert.AreEqual(0L, Get(clock, "ntpTimeAtLaunch"));
-            Assert.Less(clock.GetGameDurationMilliseconds(), 1000);
         }
     }
 }

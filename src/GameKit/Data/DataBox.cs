@@ -145,8 +145,8 @@ namespace GameKit.Data
                 // Reached only on a duplicate ID. tempList keeps its previous contents, and the
                 // first duplicated ID is logged. The quadratic search runs only on this error
                 // path.
-                List<T> tlist = unserializedArray.ToList();
-                T dublicateo = unserializedArray.First(s => tlist.FindAll(t2 => t2.UniqueID.Equals(s.UniqueID)).Count > 1);
+                List<T> tlist = unserializedArray.Where (o => o != null && !string.IsNullOrEmpty(o.UniqueID)).ToList();
+                T dublicateo = tlist.First(s => tlist.FindAll(t2 => t2.UniqueID.Equals(s.UniqueID)).Count > 1);
                 Debug.LogError("UniqueID dublicate: " + dublicateo.UniqueID + " for " + ObjectType.Name);
             }
         }

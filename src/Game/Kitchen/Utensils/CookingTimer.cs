@@ -46,8 +46,6 @@ namespace Game.Kitchen.Utensils
             // The time scale is the clip length divided by the wanted duration. For example, a 2 s
             // clip over 10 s plays at 0.2 and finishes on time.
             animationForeground.state.TimeScale = animationBackground.skeleton.Data.FindAnimation("timer_cook").duration / duration;
-            // A handler is added on every call and never removed, so one completion can invoke the
-            // callback once per earlier Play call.
             animationForeground.state.Complete += OnTimerAnimationFinished;
 
             // Only the latest callback is kept, and all subscribed handlers invoke that one.
@@ -67,6 +65,7 @@ namespace Game.Kitchen.Utensils
             // running.
             animationForeground.state.GetCurrent(0).TrackTime = 0;
             animationForeground.state.TimeScale = animationBackground.skeleton.Data.FindAnimation("timer_burn").duration / duration;
+            animationForeground.state.Complete -= OnTimerAnimationFinished;
             animationForeground.state.Complete += OnTimerAnimationFinished;
 
             OnTimerCompleted = onTimerCompletedCallback;

@@ -27,8 +27,8 @@ namespace UI.City.Settings
 		/// </summary>
 		protected override void InitUI()
 		{
-			btns = _btnsTransform.GetComponentsInChildren<Button>();
-			btnText = btns.Select(o => o.GetComponentInChildren<TextMeshProUGUI>()).ToArray();
+			btns = _btnsTransform.GetComponentsInChildren<Button>(true);
+			btnText = btns.Select(o => o.GetComponentInChildren<TextMeshProUGUI>(true)).ToArray();
 			InitBtnsClick();
 			onClosed += () => controller.CloseWindow();
 		}
