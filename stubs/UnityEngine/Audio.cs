@@ -45,12 +45,6 @@ namespace UnityEngine
             set { m_Loop = value; }
         }
 
-        public bool mute
-        {
-            get { return m_Mute; }
-            set { m_Mute = value; }
-        }
-
         /// <summary>True after Play with a clip, until Stop or Pause.</summary>
         public bool isPlaying
         {

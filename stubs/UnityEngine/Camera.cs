@@ -53,12 +53,6 @@ namespace UnityEngine
             get { return Screen.height; }
         }
 
-        public Color backgroundColor
-        {
-            get { return m_BackgroundColor; }
-            set { m_BackgroundColor = value; }
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             var local = new Vector3((position.x - 0.5f) * 2f * m_OrthographicSize * aspect, (position.y - 0.5f) * 2f * m_OrthographicSize, position.z);

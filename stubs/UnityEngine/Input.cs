@@ -134,12 +134,6 @@ namespace UnityEngine
             s_MouseButtons[0] = button0;
         }
 
-        public static void SetMouseButton(int button, bool held)
-        {
-            CheckButton(button);
-            s_MouseButtons[button] = held;
-        }
-
         public static void SetKey(KeyCode key, bool held)
         {
             if (held)

@@ -516,135 +516,12 @@ namespace UnityEngine
         }
     }
 
-    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    /// <summary>Used as a type only (Gizmos.matrix, Transform.localToWorldMatrix); nothing is drawn.</summary>
+    public struct Matrix4x4
     {
-        public float m00;
-        public float m10;
-        public float m20;
-        public float m30;
-        public float m01;
-        public float m11;
-        public float m21;
-        public float m31;
-        public float m02;
-        public float m12;
-        public float m22;
-        public float m32;
-        public float m03;
-        public float m13;
-        public float m23;
-        public float m33;
-
         public static Matrix4x4 identity
         {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f;
-                m.m11 = 1f;
-                m.m22 = 1f;
-                m.m33 = 1f;
-                return m;
-            }
-        }
-
-        /// <summary>
-        /// Translation, rotation and scale in one matrix (scale applied first, translation last).
-        /// </summary>
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            float xx = q.x * q.x;
-            float yy = q.y * q.y;
-            float zz = q.z * q.z;
-            float xy = q.x * q.y;
-            float xz = q.x * q.z;
-            float yz = q.y * q.z;
-            float wx = q.w * q.x;
-            float wy = q.w * q.y;
-            float wz = q.w * q.z;
-
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = (1f - 2f * (yy + zz)) * s.x;
-            m.m10 = 2f * (xy + wz) * s.x;
-            m.m20 = 2f * (xz - wy) * s.x;
-            m.m01 = 2f * (xy - wz) * s.y;
-            m.m11 = (1f - 2f * (xx + zz)) * s.y;
-            m.m21 = 2f * (yz + wx) * s.y;
-            m.m02 = 2f * (xz + wy) * s.z;
-            m.m12 = 2f * (yz - wx) * s.z;
-            m.m22 = (1f - 2f * (xx + yy)) * s.z;
-            m.m03 = pos.x;
-            m.m13 = pos.y;
-            m.m23 = pos.z;
-            m.m33 = 1f;
-            return m;
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            r.m00 = lhs.m00 * rhs.m00 + lhs.m01 * rhs.m10 + lhs.m02 * rhs.m20 + lhs.m03 * rhs.m30;
-            r.m01 = lhs.m00 * rhs.m01 + lhs.m01 * rhs.m11 + lhs.m02 * rhs.m21 + lhs.m03 * rhs.m31;
-            r.m02 = lhs.m00 * rhs.m02 + lhs.m01 * rhs.m12 + lhs.m02 * rhs.m22 + lhs.m03 * rhs.m32;
-            r.m03 = lhs.m00 * rhs.m03 + lhs.m01 * rhs.m13 + lhs.m02 * rhs.m23 + lhs.m03 * rhs.m33;
-            r.m10 = lhs.m10 * rhs.m00 + lhs.m11 * rhs.m10 + lhs.m12 * rhs.m20 + lhs.m13 * rhs.m30;
-            r.m11 = lhs.m10 * rhs.m01 + lhs.m11 * rhs.m11 + lhs.m12 * rhs.m21 + lhs.m13 * rhs.m31;
-            r.m12 = lhs.m10 * rhs.m02 + lhs.m11 * rhs.m12 + lhs.m12 * rhs.m22 + lhs.m13 * rhs.m32;
-            r.m13 = lhs.m10 * rhs.m03 + lhs.m11 * rhs.m13 + lhs.m12 * rhs.m23 + lhs.m13 * rhs.m33;
-            r.m20 = lhs.m20 * rhs.m00 + lhs.m21 * rhs.m10 + lhs.m22 * rhs.m20 + lhs.m23 * rhs.m30;
-            r.m21 = lhs.m20 * rhs.m01 + lhs.m21 * rhs.m11 + lhs.m22 * rhs.m21 + lhs.m23 * rhs.m31;
-            r.m22 = lhs.m20 * rhs.m02 + lhs.m21 * rhs.m12 + lhs.m22 * rhs.m22 + lhs.m23 * rhs.m32;
-            r.m23 = lhs.m20 * rhs.m03 + lhs.m21 * rhs.m13 + lhs.m22 * rhs.m23 + lhs.m23 * rhs.m33;
-            r.m30 = lhs.m30 * rhs.m00 + lhs.m31 * rhs.m10 + lhs.m32 * rhs.m20 + lhs.m33 * rhs.m30;
-            r.m31 = lhs.m30 * rhs.m01 + lhs.m31 * rhs.m11 + lhs.m32 * rhs.m21 + lhs.m33 * rhs.m31;
-            r.m32 = lhs.m30 * rhs.m02 + lhs.m31 * rhs.m12 + lhs.m32 * rhs.m22 + lhs.m33 * rhs.m32;
-            r.m33 = lhs.m30 * rhs.m03 + lhs.m31 * rhs.m13 + lhs.m32 * rhs.m23 + lhs.m33 * rhs.m33;
-            return r;
-        }
-
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return lhs.Equals(rhs);
-        }
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return !lhs.Equals(rhs);
-        }
-
-        public bool Equals(Matrix4x4 other)
-        {
-            return m00 == other.m00 && m10 == other.m10 && m20 == other.m20 && m30 == other.m30
-                && m01 == other.m01 && m11 == other.m11 && m21 == other.m21 && m31 == other.m31
-                && m02 == other.m02 && m12 == other.m12 && m22 == other.m22 && m32 == other.m32
-                && m03 == other.m03 && m13 == other.m13 && m23 == other.m23 && m33 == other.m33;
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Matrix4x4 && Equals((Matrix4x4)other);
-        }
-
-        public override int GetHashCode()
-        {
-            HashCode hash = new HashCode();
-            hash.Add(m00);
-            hash.Add(m10);
-            hash.Add(m20);
-            hash.Add(m30);
-            hash.Add(m01);
-            hash.Add(m11);
-            hash.Add(m21);
-            hash.Add(m31);
-            hash.Add(m02);
-            hash.Add(m12);
-            hash.Add(m22);
-            hash.Add(m32);
-            hash.Add(m03);
-            hash.Add(m13);
-            hash.Add(m23);
-            hash.Add(m33);
-            return hash.ToHashCode();
+            get { return new Matrix4x4(); }
         }
     }
 
@@ -666,16 +543,6 @@ namespace UnityEngine
         public static Color white
         {
             get { return new Color(1f, 1f, 1f, 1f); }
-        }
-
-        public static Color black
-        {
-            get { return new Color(0f, 0f, 0f, 1f); }
-        }
-
-        public static Color clear
-        {
-            get { return new Color(0f, 0f, 0f, 0f); }
         }
 
         public static Color red
@@ -1172,17 +1039,6 @@ namespace UnityEngine
     {
         private static readonly object s_Lock = new object();
         private static System.Random s_Random = new System.Random();
-
-        /// <summary>
-        /// Reseeds the generator, so a run repeats its random numbers.
-        /// </summary>
-        public static void InitState(int seed)
-        {
-            lock (s_Lock)
-            {
-                s_Random = new System.Random(seed);
-            }
-        }
 
         /// <summary>
         /// A number in [0, 1], both ends included.

@@ -266,8 +266,6 @@ namespace UnityEngine
             get { return isDone ? 1f : 0f; }
         }
 
-        public bool allowSceneActivation { get; set; } = true;
-
         public int priority { get; set; }
 
         public event Action<AsyncOperation> completed

@@ -85,11 +85,6 @@ namespace UnityEngine
             Send("OnApplicationPause", paused);
         }
 
-        public static void SendApplicationFocus(bool focused)
-        {
-            Send("OnApplicationFocus", focused);
-        }
-
         /// <summary>Runs an action on the loop's thread at the start of the next frame.</summary>
         internal static void Post(Action action)
         {
@@ -213,7 +208,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         private static float levelLoadTime;

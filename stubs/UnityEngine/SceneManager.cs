@@ -21,11 +21,6 @@ namespace UnityEngine.SceneManagement
         {
             return name != null;
         }
-
-        public bool isLoaded
-        {
-            get { return name != null; }
-        }
     }
 
     public static class SceneManager
@@ -58,11 +53,6 @@ namespace UnityEngine.SceneManagement
         private static Scene activeScene;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return buildScenes.Count; }
-        }
 
         /// <summary>Registers a scene at the next build index: what the host or a test puts in it.</summary>
         public static void RegisterScene(string name, Action build)

@@ -198,11 +198,6 @@ namespace UnityEngine
             parentValue = null;
         }
 
-        public void DetachChildren()
-        {
-            foreach (var child in children.ToArray()) child.SetParent(null, true);
-        }
-
         internal virtual void CopyStateTo(Transform target)
         {
             target.localPositionValue = localPositionValue;

@@ -53,12 +53,6 @@ public class AppMetrica : MonoBehaviour
         get { return InMemoryAppMetrica.Events.AsReadOnly(); }
     }
 
-    /// <summary>How many times SendEventsBuffer was called (for tests).</summary>
-    public static int SendEventsBufferCalls
-    {
-        get { return InMemoryAppMetrica.FlushCount; }
-    }
-
     /// <summary>Forgets the recorded events (for tests).</summary>
     public static void ClearReportedEvents()
     {

@@ -145,16 +145,6 @@ public static class IronSourceAdUnits
         get { return "rewardedvideo"; }
     }
 
-    public static string INTERSTITIAL
-    {
-        get { return "interstitial"; }
-    }
-
-    public static string OFFERWALL
-    {
-        get { return "offerwall"; }
-    }
-
     public static string BANNER
     {
         get { return "banner"; }
@@ -238,16 +228,6 @@ public class IronSourcePlacement
         this.rewardAmount = rewardAmount;
     }
 
-    public string getPlacementName()
-    {
-        return placementName;
-    }
-
-    public string getRewardName()
-    {
-        return rewardName;
-    }
-
     public int getRewardAmount()
     {
         return rewardAmount;
@@ -273,11 +253,6 @@ public class IronSourceError
     public int getCode()
     {
         return code;
-    }
-
-    public string getDescription()
-    {
-        return description;
     }
 
     public override string ToString()

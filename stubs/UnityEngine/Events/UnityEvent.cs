@@ -20,11 +20,6 @@ namespace UnityEngine.Events
         {
             listeners.Clear();
         }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
     }
 
     [Serializable]

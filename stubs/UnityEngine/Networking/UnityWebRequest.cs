@@ -23,7 +23,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
         public const string kHttpVerbDELETE = "DELETE";
 
         internal const string NoInternetError = "Cannot resolve destination host";

@@ -47,11 +47,6 @@ namespace TMPro
             set { m_OnSelect = value; }
         }
 
-        public bool isFocused
-        {
-            get { return m_HasFocus; }
-        }
-
         /// <summary>The text. Setting a different one (null becomes empty) invokes onValueChanged, as TextMesh Pro does.</summary>
         public string text
         {
@@ -76,11 +71,6 @@ namespace TMPro
         public void ActivateInputField()
         {
             Select();
-        }
-
-        public void DeactivateInputField()
-        {
-            m_HasFocus = false;
         }
 
         protected override void OnDisable()

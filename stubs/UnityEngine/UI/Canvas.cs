@@ -32,12 +32,6 @@ namespace UnityEngine
             get { return m_Interactable; }
             set { m_Interactable = value; }
         }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
-        }
     }
 
     /// <summary>The component a Graphic requires; it renders nothing here.</summary>
