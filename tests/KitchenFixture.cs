@@ -215,6 +215,94 @@ namespace Tests
             foreach (var handler in target.GetComponentsInChildren<IPointerUpHandler>()) handler.OnPointerUp(pointer);
         }
 
+        protected CompositCookingUtensil griddlePrefab;
+
+        /// <summary>
+        /// Puts a griddle in the stove's place (and under the stove's upgrade row): a composite utensil whose two
+        /// cooking slots, at x -0.6 and 0.6 of it, share one tap handler. Calls <see cref="CookPancakes"/>.
+        /// </summary>
+        protected void CookOnAGriddle()
+        {
+            CookPancakes();
+            var go = new GameObject("griddle");
+            go.transform.SetParent(prefabs, false);
+            var handler = Make<CompositUtensilTapHandler>("Tap", go.transform);
+            var slots = new ChildCookingUtensil[2];
+            for (var i = 0; i < slots.Length; i++)
+            {
+                slots[i] = Make<ChildCookingUtensil>("Slot" + i, go.transform);
+                slots[i].transform.localPosition = new Vector3(i * 1.2f - 0.6f, 0, 0);
+                slots[i].consumeOrder = i;
+                var sound = slots[i].GetComponent<Game.Audio.CookingUtensilSound>();
+                Set(sound, "cookedDoneKey", "COOKED");
+                Set(sound, "putProductKey", "PUT");
+                Set(sound, "spoiledSoundKey", "SPOILED");
+                slots[i].transitions = new[] { CookingIn(slots[i].transform) };
+            }
+            griddlePrefab = go.AddComponent<CompositCookingUtensil>();
+            griddlePrefab.rawProducts = new[] { dough };
+            Set(griddlePrefab, "tapHandler", handler);
+            Set(griddlePrefab, "slots", slots);
+            var stoves = (SingleUtensilUpgrade)kitchen.upgradesPack.upgrades.First(u => u.name == "stoves_upgrades");
+            stoves.levels[0].utensil = griddlePrefab;
+            kitchen.table.layout.elements.First(e => e.usedUtensil == cookerPrefab).usedUtensil = griddlePrefab;
+        }
+
+        /// <summary>Dough's cooking in that place: its clock and its sprite.</summary>
+        private CookingTransition CookingIn(Transform place)
+        {
+            var timer = Clock(place);
+            var food = Make<Game.Kitchen.Utensils.Animators.SpriteCookingUtensilAnimator>("Food", place);
+            Blank(food);
+            return new CookingTransition { rawProduct = dough, timer = timer, animation = food };
+        }
+
+        /// <summary>A cooking clock in that place, as the stove's.</summary>
+        private static CookingTimer Clock(Transform place)
+        {
+            var timer = Make<CookingTimer>("Timer", place);
+            var clock = new[] { "bg_static", "bg_anim", "bg_anim_colour", "timer_cook", "timer_burn" };
+            timer.animationBackground = Spine<SkeletonAnimation>(timer.transform, clock);
+            timer.animationForeground = Spine<SkeletonAnimation>(timer.transform, clock);
+            return timer;
+        }
+
+        protected AutoCookingProduct juice;
+        protected AutoUtensil juicerPrefab;
+
+        /// <summary>
+        /// Puts on the table a juicer that pours juice by itself in one slot (rows "pancakes_juicers_upgrades_1": 3 s,
+        /// one slot; "pancakes_juices_upgrades_1": the juice at 4 coins). Call before <see cref="StartKitchen"/>.
+        /// </summary>
+        protected void PourJuice()
+        {
+            juice = Asset<AutoCookingProduct>("juice");
+            var go = new GameObject("juicer");
+            go.transform.SetParent(prefabs, false);
+            Make<BoxCollider2D>("Tap", go.transform);
+            var slot = new GameObject("Slot", typeof(SpriteRenderer));
+            slot.transform.SetParent(go.transform, false);
+            var look = slot.AddComponent<Game.Kitchen.Utensils.Animators.SpriteAutoUtensilSlotAnimator>();
+            look.animations = new[] { new Game.Kitchen.Utensils.Animators.AutoUtensilSlotSpriteAnimation { gradePrefix = "glass", emptySprite = BlankSprite("glass_empty"), fullSprite = BlankSprite("glass_full") } };
+            var auto = slot.AddComponent<AutoUtensilSlot>();
+            Set(slot.GetComponent<Game.Audio.AutoUtensilSlotSoundEffect>(), "cookedDoneKey", "COOKED");
+            Set(auto, "timer", Clock(slot.transform));
+            juicerPrefab = go.AddComponent<AutoUtensil>();
+            AddUpgrade("juicers_upgrades", juicerPrefab, new Vector3(2, -1, 0));
+            var juices = Asset<UtensilSlotUpgrade>("juices_upgrades");
+            juices.utensilsIds = new[] { "juicer" };
+            juices.levels = new[] { new UtensilSlotUpgradeLevel { skinPrefix = "glass", cookingStateAnimation = "pour", fullStateAnimation = "full", product = juice } };
+            kitchen.upgradesPack.upgrades = kitchen.upgradesPack.upgrades.Append(juices).ToArray();
+        }
+
+        /// <summary>A finger's tap at that point of the world, as the event system hands it to the object's handlers.</summary>
+        protected static void TapAt(Component target, Vector3 point)
+        {
+            var pointer = new PointerEventData(EventSystem.current) { pointerCurrentRaycast = new RaycastResult { worldPosition = point } };
+            foreach (var handler in target.GetComponentsInChildren<IPointerDownHandler>()) handler.OnPointerDown(pointer);
+            foreach (var handler in target.GetComponentsInChildren<IPointerUpHandler>()) handler.OnPointerUp(pointer);
+        }
+
         /// <summary>A term of the localization source, in English.</summary>
         protected static void Term(string term, string text)
         {
