@@ -7,12 +7,15 @@ using Core.UI;
 using TMPro;
 using UI.Startup;
 using Game;
+using Game.CityScene;
 using Game.CityScene.CityCamera;
 using Game.CityScene.Loading;
 using Game.Tutorial;
 using Game.Tutorial.Settings;
 using NUnit.Framework;
+using Spine.Unity;
 using UI;
+using UI.UIEffects;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -185,6 +188,40 @@ namespace Tests
         {
             var found = GameObject.Find(name);
             return found != null && found.activeInHierarchy ? found.transform : null;
+        }
+
+        /// <summary>A blank sprite of that name.</summary>
+        protected static Sprite Look(string name, int pixels = 50)
+        {
+            var sprite = Sprite.Create(new Texture2D(pixels, pixels), new Rect(0, 0, pixels, pixels), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
+        }
+
+        /// <summary>The bundle's customization effects: no particles, and scaffolding for a 1 x 1 building.</summary>
+        protected void AddBuildingEffects()
+        {
+            var scaffolding = new GameObject("Scaffolding_1x1");
+            scaffolding.transform.SetParent(prefabs, false);
+            Make<SpriteRenderer>("Pole", scaffolding.transform).sprite = Look("pole_Forward");
+            var effects = ScriptableObject.CreateInstance<CitySceneEffects>();
+            foreach (var field in new[] { "_defaultParticles", "_falldownParticles", "_buildingParticles" })
+                Set(effects, field, new ParticleSystem[0]);
+            Set(effects, "_scaffoldings", new List<GameObject> { scaffolding });
+            cityPrefabs.Add(effects);
+        }
+
+        /// <summary>The scene's fly effects, with no curves.</summary>
+        protected static void AddFlyEffects()
+        {
+            var fly = new GameObject("Effects", typeof(RectTransform));
+            fly.SetActive(false);
+            var fabric = fly.AddComponent<FlyingTweenFabric>();
+            Set(fabric, "starAnimation", Make<SkeletonGraphic>("Star", fly.transform));
+            foreach (var field in new[] { "curvasToPlayBtn", "curvasToCenterScreen", "curvasToQuestBookBtn", "curveToOffScreen", "curveToCompleteBtn" })
+                Set(fabric, field, new BezierCurve[0]);
+            Set(fabric, "_OffScreenBtns", new RectTransform[0]);
+            fly.SetActive(true);
         }
     }
 }

@@ -20,13 +20,6 @@ namespace Tests
         private Sprite oldLook;
         private Sprite newLook;
 
-        private static Sprite Look(string name, int pixels = 50)
-        {
-            var sprite = Sprite.Create(new Texture2D(pixels, pixels), new Rect(0, 0, pixels, pixels), new Vector2(0.5f, 0.5f));
-            sprite.name = name;
-            return sprite;
-        }
-
         [SetUp]
         public void CustomizationStart()
         {
@@ -37,28 +30,13 @@ namespace Tests
             var stateful = house.AddComponent<StatefulObject>();
             Set(stateful, "_states", new List<Sprite> { oldLook, newLook });
             Set(stateful, "_defaultState", "house_old");
-            // The bundle's effects: no particles, and scaffolding for a 1 x 1 building.
-            var scaffolding = new GameObject("Scaffolding_1x1");
-            scaffolding.transform.SetParent(prefabs, false);
-            Make<SpriteRenderer>("Pole", scaffolding.transform).sprite = Look("pole_Forward");
-            var effects = ScriptableObject.CreateInstance<CitySceneEffects>();
-            foreach (var field in new[] { "_defaultParticles", "_falldownParticles", "_buildingParticles" })
-                Set(effects, field, new ParticleSystem[0]);
-            Set(effects, "_scaffoldings", new List<GameObject> { scaffolding });
-            cityPrefabs.Add(effects);
+            AddBuildingEffects();
         }
 
         protected override void BuildScene()
         {
             base.BuildScene();
-            var fly = new GameObject("Effects", typeof(RectTransform));
-            fly.SetActive(false);
-            var fabric = fly.AddComponent<FlyingTweenFabric>();
-            Set(fabric, "starAnimation", Make<SkeletonGraphic>("Star", fly.transform));
-            foreach (var field in new[] { "curvasToPlayBtn", "curvasToCenterScreen", "curvasToQuestBookBtn", "curveToOffScreen", "curveToCompleteBtn" })
-                Set(fabric, field, new BezierCurve[0]);
-            Set(fabric, "_OffScreenBtns", new RectTransform[0]);
-            fly.SetActive(true);
+            AddFlyEffects();
 
             // The icons bundle, which SceneLoader loads for the city.
             var icons = ScriptableObject.CreateInstance<IconsCollection>();

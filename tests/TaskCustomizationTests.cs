@@ -20,13 +20,6 @@ namespace Tests
         private Sprite ruined;
         private Sprite built;
 
-        private static Sprite Look(string name)
-        {
-            var sprite = Sprite.Create(new Texture2D(50, 50), new Rect(0, 0, 50, 50), new Vector2(0.5f, 0.5f));
-            sprite.name = name;
-            return sprite;
-        }
-
         [SetUp]
         public void CafeStart()
         {
@@ -44,27 +37,13 @@ namespace Tests
             Set(cafe.AddComponent<StatefulObject>(), "_states", new List<Sprite> { ruined, built });
             Set(cafe.GetComponent<StatefulObject>(), "_defaultState", "cafe_ruined");
             cityPrefabs.Add(cafe);
-            var scaffolding = new GameObject("Scaffolding_1x1");
-            scaffolding.transform.SetParent(prefabs, false);
-            Make<SpriteRenderer>("Pole", scaffolding.transform).sprite = Look("pole_Forward");
-            var effects = ScriptableObject.CreateInstance<CitySceneEffects>();
-            foreach (var field in new[] { "_defaultParticles", "_falldownParticles", "_buildingParticles" })
-                Set(effects, field, new ParticleSystem[0]);
-            Set(effects, "_scaffoldings", new List<GameObject> { scaffolding });
-            cityPrefabs.Add(effects);
+            AddBuildingEffects();
         }
 
         protected override void BuildScene()
         {
             base.BuildScene();
-            var fly = new GameObject("Effects", typeof(RectTransform));
-            fly.SetActive(false);
-            var fabric = fly.AddComponent<FlyingTweenFabric>();
-            Set(fabric, "starAnimation", Make<SkeletonGraphic>("Star", fly.transform));
-            foreach (var field in new[] { "curvasToPlayBtn", "curvasToCenterScreen", "curvasToQuestBookBtn", "curveToOffScreen", "curveToCompleteBtn" })
-                Set(fabric, field, new BezierCurve[0]);
-            Set(fabric, "_OffScreenBtns", new RectTransform[0]);
-            fly.SetActive(true);
+            AddFlyEffects();
         }
 
         /// <summary>
