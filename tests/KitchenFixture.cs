@@ -338,6 +338,7 @@ namespace Tests
             PopupIn<MessagePopup>(popups, "message");
             hud = UI<KitchenHUD>("HUD", canvas.transform);
             Blank(hud);
+            BoosterSlots(hud.boostersBar);
             var levelObject = new GameObject("Level");
             levelObject.SetActive(false);
             builder = levelObject.AddComponent<LevelBuilderBehaviour>();
@@ -345,6 +346,13 @@ namespace Tests
             Set(builder, "spawnPointPrefab", SpawnPointPrefab());
             canvas.SetActive(true);
             levelObject.SetActive(true);
+        }
+
+        /// <summary>The booster bar's three slots at the top of the screen, its icons hidden until a booster flies in.</summary>
+        private static void BoosterSlots(BoostersBar bar)
+        {
+            for (var i = 0; i < 3; i++) Child(bar.boosterPositions, "Slot" + i, true).localPosition = new Vector3(100 * i, 100, 0);
+            foreach (var icon in new[] { bar.neatBooster, bar.jazzBandBooster, bar.masterChefBooster }) icon.gameObject.SetActive(false);
         }
 
         private static void PopupIn<T>(PopupController controller, string id) where T : Popup
