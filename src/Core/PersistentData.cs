@@ -21,30 +21,13 @@ namespace Core
         public abstract void GetObjectData(SerializationInfo info, StreamingContext context);
 
         /// <summary>
-        /// Saves this object at once, replacing the whole file. A failed save is logged and the
-        /// game goes on with the data in memory.
+        /// Saves this object at once, replacing the whole file.
         /// </summary>
         protected void SetDirty()
         {
             string path = GetFullPath(storagePath);
-            try
-            {
-                string text = PersistentDataSerializer.Serialize(this);
-                string directory = Path.GetDirectoryName(path);
-                if (!string.IsNullOrEmpty(directory))
-                {
-                    Directory.CreateDirectory(directory);
-                }
-                // Written beside the file first, so an interrupted save never leaves half a file.
-                string temporaryPath = path + ".tmp";
-                File.WriteAllText(temporaryPath, text);
-                File.Move(temporaryPath, path, true);
-            }
-            catch (Exception exception)
-            {
-                Debug.LogError("Could not save " + GetType().Name + " to " + path);
-                Debug.LogException(exception);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, PersistentDataSerializer.Serialize(this));
         }
 
         internal static string GetFullPath(string storagePath)

@@ -17,28 +17,11 @@ namespace Core.Logs
         private const string TASK_CHANNEL = "TASK";
         private const string POPUP_CHANNEL = "POPUP";
 
-        private static readonly object _fileLock = new object();
-
         public static void LogToFile(string channel, string line)
         {
             string path = GetChannelPath(channel);
-            string text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "\t" + line + Environment.NewLine;
-            try
-            {
-                lock (_fileLock)
-                {
-                    Directory.CreateDirectory(Path.GetDirectoryName(path));
-                    File.AppendAllText(path, text);
-                }
-            }
-            catch (IOException exception)
-            {
-                Debug.LogWarning("CraftLog could not write to " + path + ": " + exception.Message);
-            }
-            catch (UnauthorizedAccessException exception)
-            {
-                Debug.LogWarning("CraftLog could not write to " + path + ": " + exception.Message);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.AppendAllText(path, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + "\t" + line + Environment.NewLine);
         }
 
         /// <summary>
@@ -64,15 +47,7 @@ namespace Core.Logs
         /// </summary>
         public static void SendLogFromChannel(string channel)
         {
-            string path = GetChannelPath(channel);
-            if (File.Exists(path))
-            {
-                Debug.Log("CraftLog channel " + channel + ": " + path);
-            }
-            else
-            {
-                Debug.Log("CraftLog channel " + channel + " has no log yet (" + path + ")");
-            }
+            Debug.Log("CraftLog channel " + channel + ": " + GetChannelPath(channel));
         }
 
         /// <summary>
