@@ -26,7 +26,6 @@ namespace Tests
         public void ClearRecords()
         {
             errors.Clear();
-            LoadAnalyticsData();
             AppMetrica.ClearReportedEvents();
             FB.ClearLoggedEvents();
             Application.logMessageReceived += OnLog;
@@ -50,12 +49,11 @@ namespace Tests
         /// Reads analytics.dat anew and lets the play-time clock init the loading events, as AnalyticsData's static
         /// constructor does at a start (invoking that constructor again does not replace AnalyticsData.main).
         /// </summary>
-        private static void LoadAnalyticsData()
+        /// <summary>A new start over the same saves.</summary>
+        private static void Restart()
         {
-            Object.DestroyImmediate(SecureTimeManager.main.gameObject);
-            SetStatic(typeof(Singleton<SecureTimeManager>), "_destroyed", false);
-            typeof(AnalyticsData).GetProperty("main").SetValue(null, new ObjectFileReader<AnalyticsData>().ReadData());
-            Assert.IsNotNull(SecureTimeManager.main);
+            PlayerLoop.Reset();
+            ResetGameStatics();
         }
 
         private static string[] Names()
@@ -103,7 +101,7 @@ namespace Tests
         public void AReturningPlayerSendsNoLoadingEventsAndTheSecondRunHasItsOwnKey()
         {
             PlayerPrefs.SetString("GAME_DURATION", "60000");
-            LoadAnalyticsData();
+            Restart();
             var monitor = Make<LoadingEventsMonitor>();
             Step();
             Assert.IsTrue(monitor == null);
@@ -113,7 +111,7 @@ namespace Tests
 
             PlayerPrefs.DeleteAll();
             System.IO.File.Delete(System.IO.Path.Combine(dataPath, "analytics.dat"));
-            LoadAnalyticsData();
+            Restart();
             AnalyticsData.main.SetLoadingDone();
             MetricaAnalyticsManager.main.loadingAnalyticsSender.SendLoadingStepEvent("profile ok");
             Assert.AreEqual("profile ok", ((IDictionary<string, object>)Sub("loading", "second-run"))["step"]);
