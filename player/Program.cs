@@ -2,13 +2,15 @@ using System;
 using System.IO;
 using GameServer;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 namespace Player
 {
     /// <summary>
-    /// Launches the game as the engine would: persistent data path, the game-server stand-in over data/, scene 0,
-    /// then the player loop in real time until Application.Quit() or the given seconds.
+    /// Launches the game as the engine would: persistent data path, the game-server stand-in over data/ (also reached
+    /// for every other host the game names), scene 0, then the player loop in real time until Application.Quit() or
+    /// the given seconds.
     /// Usage: dotnet run --project player -- [seconds] [--data dir]
     /// </summary>
     public static class Program
@@ -28,6 +30,7 @@ namespace Player
             using (var server = new FileServer(ServerData(), Console.WriteLine))
             {
                 Console.WriteLine("Game server stand-in: " + server.BaseUrl);
+                Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
                 Scene0.Register(server.BaseUrl);
                 SceneManager.LoadScene(0);
                 PlayerLoop.Run(seconds);

@@ -8,11 +8,13 @@ using Core.Data.Levels;
 using Facebook.Unity;
 using Game.Profiles;
 using Game.Timing;
+using GameServer;
 using Newtonsoft.Json;
 using NUnit.Framework;
 using Scripts.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Networking;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 
@@ -95,6 +97,21 @@ namespace Tests
             Step(5);
             MetricaAnalyticsManager.main.levelAnalyticsSender.SendLevelLoadedEvent();
             CollectionAssert.AreEqual(new object[] { "loadingOk" }, (IEnumerable<object>)Sub("lvlstart", "lvl1"));
+        }
+
+        [Test]
+        public void WithTheHostsRedirectedEachEventsCopyIsPostedToTheServerStandIn()
+        {
+            using (var server = new FileServer(ServerData))
+            {
+                System.Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
+                UIAnalyticsController.main.AddScreen(new GameObject("CityHUD", typeof(RectTransform)).transform);
+                UIAnalyticsController.main.AddScreen(new GameObject("LevelPopup", typeof(RectTransform)).transform);
+                StepUntil(() => { System.Threading.Thread.Sleep(2); return server.Count("POST", "/api/trash/logs/") == 2; });
+                Step(5);
+                Assert.AreEqual(2, server.Count("POST", "/api/trash/logs/"));
+                CollectionAssert.IsEmpty(errors);
+            }
         }
 
         [Test]

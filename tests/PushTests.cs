@@ -6,9 +6,11 @@ using Core.Data;
 using Game.DailyBonus;
 using Game.Profiles;
 using Game.Tasks;
+using GameServer;
 using I2.Loc;
 using NUnit.Framework;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace Tests
 {
@@ -73,6 +75,21 @@ namespace Tests
             var hours = (SendAfterUtc(reminder) - DateTime.UtcNow).TotalHours;
             Assert.That(hours, Is.InRange(15.9, 36.0), "in 36 hours, or at 14:00 the day after when that falls at night");
             Assert.AreEqual(OneSignal.PostedNotifications.Last().Id, PlayerPrefs.GetString("LastNotificationId"));
+        }
+
+        [Test]
+        public void WithTheHostsRedirectedTheStartCancelsTheLastRunsReminderOnTheServerStandIn()
+        {
+            PlayerPrefs.SetString("LastNotificationId", "last-run");
+            using (var server = new FileServer(ServerData))
+            {
+                Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
+                OneSignalManager.main.Init();
+                StepUntil(() => { System.Threading.Thread.Sleep(2); return logs.Contains("Try to Clear notification:last-run from server and recieve code:200"); });
+                Assert.AreEqual(1, server.Count("DELETE", "/api/v1/notifications/last-run"));
+                // The new reminder was posted before the answer came, so its id is kept.
+                Assert.AreEqual(OneSignal.PostedNotifications.Last().Id, PlayerPrefs.GetString("LastNotificationId"));
+            }
         }
 
         [Test]

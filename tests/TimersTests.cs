@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
 using Game.Profiles;
 using Game.Timing;
+using GameServer;
 using NUnit.Framework;
 using UnityEngine;
+using UnityEngine.Networking;
 
 namespace Tests
 {
@@ -89,6 +92,25 @@ namespace Tests
             Set(clock, "ntpTimeAtLaunch", 5000L);
             Step(2);
             Assert.AreEqual(0L, Get(clock, "ntpTimeAtLaunch"));
+        }
+
+        [Test]
+        public void BackFromTheBackgroundTheClockTakesItsCorrectionFromTheTimeServersDate()
+        {
+            var clock = SecureTimeManager.main;
+            Step(2);
+            using (var server = new FileServer(ServerData))
+            {
+                // The time servers' hosts reach the server stand-in, whose answer carries a Date; the correction is the
+                // millisecond part of the clock's offset from it (0 to 999; the error path leaves 0 without asking).
+                Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
+                Set(clock, "ntpTimeAtLaunch", -1L);
+                PlayerLoop.SendApplicationPause(true);
+                PlayerLoop.SendApplicationPause(false);
+                StepUntil(() => { System.Threading.Thread.Sleep(2); return (long)Get(clock, "ntpTimeAtLaunch") != -1L; });
+                Assert.AreEqual(1, server.Count("GET", "/"));
+                Assert.That((long)Get(clock, "ntpTimeAtLaunch"), Is.InRange(0L, 999L));
+            }
         }
     }
 }

@@ -1,5 +1,7 @@
 // Stands in for the game's config/asset server: serves a folder over HTTP on 127.0.0.1 (a free port), answering
-// GET and HEAD with an ETag computed from the file's content, and 404 for a file it does not hold.
+// GET and HEAD with an ETag computed from the file's content, and 404 for a file it does not hold. Through the
+// engine stand-in's redirect it also stands in for the other hosts the game names: the root answers 200 (a time
+// server's answer, whose Date is all the game reads), POST and DELETE answer 200, every answer carries a Date.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -36,7 +38,7 @@ namespace GameServer
 
         public string BaseUrl { get; }
 
-        /// <summary>How many times a request with this method ("GET", "HEAD") and path (e.g. /android/...) was answered.</summary>
+        /// <summary>How many times a request with this method ("GET", "HEAD", "POST", "DELETE") and path (e.g. /android/...) was answered.</summary>
         public int Count(string method, string path)
         {
             return served.TryGetValue(method + " " + path, out var count) ? count : 0;
@@ -74,7 +76,12 @@ namespace GameServer
                 var path = Uri.UnescapeDataString(request.Url.AbsolutePath);
                 served.AddOrUpdate(request.HttpMethod + " " + path, 1, (key, count) => count + 1);
                 var file = Path.GetFullPath(Path.Combine(root, path.TrimStart('/')));
-                if (request.HttpMethod != "GET" && request.HttpMethod != "HEAD")
+                response.Headers["Date"] = DateTime.UtcNow.ToString("r");
+                if (request.HttpMethod == "POST" || request.HttpMethod == "DELETE" || path == "/")
+                {
+                    response.ContentLength64 = 0;
+                }
+                else if (request.HttpMethod != "GET" && request.HttpMethod != "HEAD")
                 {
                     response.StatusCode = 405;
                 }

@@ -1,4 +1,4 @@
-// Engine stand-in: UnityWebRequest over real HTTP, loopback hosts only.
+// Engine stand-in: UnityWebRequest over real HTTP, loopback hosts only (others optionally redirected to one).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,7 +16,9 @@ namespace UnityEngine.Networking
     /// headers, the download handler's content) all become visible at once when it ends.
     /// Only loopback hosts are reached (localhost, 127.0.0.0/8, ::1), also across redirects: a request to any other
     /// host is never sent and ends at once as a network error, "Cannot resolve destination host", as on a device
-    /// without internet. A URL without a scheme gets "http://", as in Unity.
+    /// without internet. Where UNITY_NETWORK_REDIRECT names a loopback address (e.g. http://127.0.0.1:8080), a request
+    /// to any other host goes there instead, path and query kept; it is read for each request. A URL without a scheme
+    /// gets "http://", as in Unity.
     /// </summary>
     public class UnityWebRequest : IDisposable
     {
@@ -24,6 +26,9 @@ namespace UnityEngine.Networking
         public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
         public const string kHttpVerbDELETE = "DELETE";
+
+        /// <summary>The environment variable naming the loopback address that requests to other hosts go to.</summary>
+        public const string RedirectVariable = "UNITY_NETWORK_REDIRECT";
 
         internal const string NoInternetError = "Cannot resolve destination host";
         private const int RedirectLimit = 32;
@@ -191,7 +196,8 @@ namespace UnityEngine.Networking
                 FailWithoutResponse("Malformed URL");
                 return operation;
             }
-            if (!IsLoopback(uri))
+            uri = Reach(uri);
+            if (uri == null)
             {
                 FailWithoutResponse(NoInternetError);
                 return operation;
@@ -229,7 +235,8 @@ namespace UnityEngine.Networking
             {
                 for (var redirects = 0; ; redirects++)
                 {
-                    if (!IsLoopback(uri))
+                    uri = Reach(uri);
+                    if (uri == null)
                     {
                         handler?.Finish(0, false);
                         Finish(0, NoInternetError, true, null);
@@ -352,6 +359,18 @@ namespace UnityEngine.Networking
             if (url.Contains("://")) return null;
             if (Uri.TryCreate("http://" + url, UriKind.Absolute, out uri)) return uri;
             return null;
+        }
+
+        /// <summary>
+        /// The URL as sent: a loopback one as it is; another host's at the address UNITY_NETWORK_REDIRECT names (its
+        /// scheme, host and port) when that is a loopback one; otherwise null.
+        /// </summary>
+        private static Uri Reach(Uri uri)
+        {
+            if (IsLoopback(uri)) return uri;
+            var redirect = Environment.GetEnvironmentVariable(RedirectVariable);
+            if (string.IsNullOrEmpty(redirect) || !Uri.TryCreate(redirect, UriKind.Absolute, out var target) || !IsLoopback(target)) return null;
+            return new UriBuilder(uri) { Scheme = target.Scheme, Host = target.Host, Port = target.Port }.Uri;
         }
 
         internal static bool IsLoopback(Uri uri)
