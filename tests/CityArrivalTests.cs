@@ -72,6 +72,11 @@ namespace Tests
             Assert.AreEqual(coins + 120, UserResources.main.totalCoins);
             Assert.AreEqual(0, state.invisibleStars);
             CollectionAssert.IsEmpty(errors);
+
+            // The next arrival with no level won between (a level left by the tutorial's skip) credits nothing more.
+            MakeInactive<CityAutoBehaviour>("CityAutoBehaviour", null, "hud", hud, "citySceneLoader", loader).gameObject.SetActive(true);
+            Step(5);
+            Assert.AreEqual(coins + 120, UserResources.main.totalCoins);
         }
 
         [Test]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Core;
 using Core.UI;
@@ -7,6 +8,7 @@ using Game;
 using Game.Boosters;
 using Game.CityScene.Loading;
 using Game.Profiles;
+using GameServer;
 using NUnit.Framework;
 using TMPro;
 using UI;
@@ -18,6 +20,7 @@ using UI.City.Settings;
 using UI.City.Store;
 using UI.City.Tasks;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Tests
@@ -264,6 +267,46 @@ namespace Tests
             Assert.AreEqual("Dialog3", Profile.main.notFinishDialog);
             CollectionAssert.IsEmpty(errors);
         }
+
+        /// <summary>
+        /// With the hosts redirected, the store page on the server stand-in names 1.25.0, above the build's 1.24.566: the
+        /// arrival opens the update popup and shows the HUD's new-version button. "Later" is saved in PlayerPrefs, and the
+        /// next arrival, given the known answer at once, does not ask again.
+        /// </summary>
+        [Test]
+        public void ANewerStoreVersionOpensTheUpdatePopupAndLaterSkipsTheNextArrival()
+        {
+            using (var server = new FileServer(ServerData))
+            {
+                Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
+                LoadGame();
+                MakeCanvas();
+                var update = AddPopup<UpdateAppPopup>("updateApp");
+                AddStartLevelPopup();
+                StartPopupsAndListen();
+                StartHud();
+                var button = (GameObject)Get(hud, "newVersionButton");
+                var loader = Make<ObjectsLoader>();
+                loader.enabled = false;
+                Set(loader, "<IsFinishBuildScene>k__BackingField", true);
+                var arrival = MakeInactive<CityAutoBehaviour>("CityAutoBehaviour", null, "hud", hud, "citySceneLoader", loader);
+                arrival.gameObject.SetActive(true);
+                StepUntil(() => { System.Threading.Thread.Sleep(2); return update.gameObject.activeSelf; });
+                Assert.AreEqual(1, server.Count("GET", "/store/apps/details"));
+                Assert.IsTrue(button.activeSelf);
+
+                update.OnPressLaterBtn();
+                Assert.AreEqual("1.25.0_later", PlayerPrefs.GetString("SHOW_LATER_UPDATE"));
+                UnityEngine.Object.Destroy(arrival.gameObject);
+                Step(10);
+                queued.Clear();
+                MakeInactive<CityAutoBehaviour>("CityAutoBehaviour", null, "hud", hud, "citySceneLoader", loader).gameObject.SetActive(true);
+                Step(2);
+                CollectionAssert.DoesNotContain(queued, "updateApp");
+                Assert.IsFalse(button.activeSelf);
+                CollectionAssert.IsEmpty(errors);
+            }
+        }
     }
 }
 
@@ -298,24 +341,24 @@ namespace Tests
             return hud;
         }
 
-        /// <summary>
-        /// Task 3 (2 stars, 30 coins; name input and Dialog1) is the chapter's first: after the card's star animation and
-        /// its post-actions the task is completed, and the reopened book pays the chapter's first reward (100 coins) and
-        /// brings the chapter reward popup.
-        /// </summary>
-        [Test]
-        public void ClickingACompletableTaskCompletesItAndTheChapterRewardFollows()
+        private InputPopup input;
+        private DialogPopup dialog;
+        private UI.City.QuestBook.QuestBookPopup book;
+        private ChapterRewardPopup reward;
+
+        /// <summary>The book, its popups and the HUD; the given tasks active and the stars to pay for them; the book opened.</summary>
+        private Transform OpenBook(int stars, params string[] tasks)
         {
-            var input = AddInputPopup();
-            var dialog = AddDialogPopup();
-            var book = Set(AddQuestBook(), "id", "questbook");
+            input = AddInputPopup();
+            dialog = AddDialogPopup();
+            book = Set(AddQuestBook(), "id", "questbook");
             // The task card's check mark is a skeleton with its three animations.
             var card = (TaskField)Get(book.GetComponentInChildren<TasksTab>(true), "taskFieldPrefab");
             var checkMark = (Spine.Unity.SkeletonGraphic)Get(Get(card, "_checkMarkAnimation"), "_animation");
             checkMark.skeletonDataAsset = ScriptableObject.CreateInstance<Spine.Unity.SkeletonDataAsset>();
             foreach (var animation in new[] { "check_paint", "check_stay", "check_none" })
                 checkMark.skeletonDataAsset.animations.Add(new Spine.Unity.SkeletonDataAsset.AnimationInfo { name = animation, duration = 0.5f });
-            var reward = AddPopup<ChapterRewardPopup>("chapterReward");
+            reward = AddPopup<ChapterRewardPopup>("chapterReward");
             var r = reward.transform;
             With(reward, "header", Ui<RectTransform>(r), "tapToContinue", Ui<TextMeshProUGUI>(r), "amount", Ui<TextMeshProUGUI>(r),
                 "rewardBoxIcon", Ui<Image>(r), "backAnim", Ui<RectTransform>(r), "rewardIcon", Ui<Image>(r), "startPos", r, "endPos", r);
@@ -335,15 +378,28 @@ namespace Tests
             icons.DailyBonusIcons = new List<Sprite>();
             Set(Singleton<IconsCollectionProvider>.main, "_collection", icons);
             var hud = Hud();
-            UserResources.main.ChangeCurrencyAmount(Currency.Stars, 2, false);
-            var coins = UserResources.main.totalCoins;
-            var tasks = GameState.main.TasksController;
-            tasks.ActivateTask("3");
+            UserResources.main.ChangeCurrencyAmount(Currency.Stars, stars, false);
+            foreach (var task in tasks)
+                GameState.main.TasksController.ActivateTask(task);
 
             hud.OnOpenQuestBook();
             StepUntil(() => IsOpened(book));
             var fields = (Transform)Get(book.GetComponentInChildren<TasksTab>(true), "taskFieldsParent");
-            StepUntil(() => fields.GetComponentInChildren<TaskField>() != null, 60);
+            StepUntil(() => fields.GetComponentsInChildren<TaskField>().Length == tasks.Length, 60);
+            return fields;
+        }
+
+        /// <summary>
+        /// Task 3 (2 stars, 30 coins; name input and Dialog1) is the chapter's first: after the card's star animation and
+        /// its post-actions the task is completed, and the reopened book pays the chapter's first reward (100 coins) and
+        /// brings the chapter reward popup.
+        /// </summary>
+        [Test]
+        public void ClickingACompletableTaskCompletesItAndTheChapterRewardFollows()
+        {
+            var fields = OpenBook(2, "3");
+            var coins = UserResources.main.totalCoins;
+            var tasks = GameState.main.TasksController;
             fields.GetComponentInChildren<TaskField>().CompleteTask();
             StepUntil(() => IsOpened(input), 300);
             input.OnOkButtonClick();
@@ -356,6 +412,21 @@ namespace Tests
             Assert.AreEqual(coins + 30 + 100, UserResources.main.totalCoins);
             Assert.IsTrue(Profile.main.Chapters.RewardIsReceived("Chapter_1", 0));
             Assert.AreEqual("100", ((TextMeshProUGUI)Get(reward, "amount")).text);
+        }
+
+        /// <summary>Task 2 has no name input and no dialog: the book, still open when the task completes, reopens after closing.</summary>
+        [Test]
+        public void ATaskWithoutAPopupStepReopensTheBookAndTheChapterRewardFollows()
+        {
+            var fields = OpenBook(6, "2", "3");
+            var coins = UserResources.main.totalCoins;
+            var gems = UserResources.main.totalGems;
+            fields.GetComponentsInChildren<TaskField>().First(f => f.CurrentData.id == "2").CompleteTask();
+            StepUntil(() => IsOpened(reward), 600);
+
+            Assert.AreEqual(4, UserResources.main.totalStars);
+            Assert.AreEqual(gems + 5, UserResources.main.totalGems);
+            Assert.AreEqual(coins + 100, UserResources.main.totalCoins);
         }
     }
 }

@@ -96,9 +96,9 @@ namespace Tests
 
             Assert.AreEqual(3, refused);
             Assert.AreEqual("Dialog3", Profile.main.notFinishDialog);
-            GameState.main.TasksController.ActivateTask("1");
-            Profile.main.SetDialogId("Dialog2");
-            dialogs.ShowDialogAfterLoadGame("Dialog2");
+            GameState.main.TasksController.ActivateTask("3");
+            Profile.main.SetDialogId("Dialog1");
+            dialogs.ShowDialogAfterLoadGame("Dialog1");
             Assert.AreEqual("", Profile.main.notFinishDialog);
         }
 
@@ -115,11 +115,14 @@ namespace Tests
             StepUntil(() => IsOpened(input));
             var field = (TMP_InputField)Get(input, "input");
             Assert.AreEqual("Puppy", field.text);
-            field.text = "Rex";
+            field.Select();
+            // The scene's validator: a leading or double space and a symbol are dropped, the name stops at 12.
+            field.Append(" Rex  Bo!abcdefghij");
+            Assert.AreEqual("Rex Boabcdef", field.text);
             input.OnOkButtonClick();
             Step(20);
 
-            Assert.AreEqual("Rex", Profile.main.PetName);
+            Assert.AreEqual("Rex Boabcdef", Profile.main.PetName);
             Assert.AreEqual(1, done);
         }
 
@@ -144,23 +147,6 @@ namespace Tests
             Step(20);
 
             Assert.AreEqual("Master", Profile.main.PlayerName);
-        }
-
-        [Test]
-        public void TheValidatorTakesOnlyWordsWithSingleSpacesUpToTheLimit()
-        {
-            var validator = ScriptableObject.CreateInstance<PlayerNameValidator>();
-            string Type(string typed)
-            {
-                var text = "";
-                var pos = 0;
-                foreach (var ch in typed) validator.Validate(ref text, ref pos, ch);
-                return text;
-            }
-
-            Assert.AreEqual("Bob Lee", Type("Bob Lee"));
-            Assert.AreEqual("Bob Lee", Type(" Bob  Lee!"));
-            Assert.AreEqual("Abcdefghijkl", Type("Abcdefghijklmn"));
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Tests
             Term("UI/LOADING_DATA", "Data");
             Term("UI/DOWNLOADING_ASSETS", "Assets");
             Term("UI/INITIALIZATION", "Init");
-            Term("UI/NO_INTERNET", "No internet");
+            Term("UI/DOWNLOAD_ASSETS_ERROR", "Download failed");
 
             // The loader screen prefab that GlobalSettings names.
             prefab = Make<LoaderScreen>("LoaderScreen", prefabs);
@@ -91,7 +91,8 @@ namespace Tests
 
             var error = popups.GetPopUpWindow<LoadingErrorPopup>();
             Assert.IsTrue(error.gameObject.activeSelf, "the failed icons download opened the error popup");
-            Assert.AreEqual("No internet\n", error.transform.Find("Message").GetComponent<TextMeshProUGUI>().text);
+            Assert.AreEqual("Download failed\nCannot resolve destination host", error.transform.Find("Message").GetComponent<TextMeshProUGUI>().text,
+                "the network is up: a failed request is a download error with its text, not \"no internet\"");
 
             Step(15);
             Assert.IsTrue(screen == null, "the screen is removed half a second after the build");

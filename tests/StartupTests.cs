@@ -9,6 +9,7 @@ using Game.Profiles;
 using GameServer;
 using NUnit.Framework;
 using Player;
+using UI;
 using UI.Startup;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -32,6 +33,7 @@ namespace Tests
                 Assert.IsTrue(File.Exists(Path.Combine(dataPath, "Assets", "DKitchen.json")));
                 Assert.IsTrue(Profile.main.IsUnlock("Pancakes"));
                 Assert.IsFalse(Profile.main.IsUnlock("Bakery"));
+                Assert.IsNotNull(UnityEngine.Object.FindObjectOfType<GDPRStartDialog>().GetComponentInParent<Canvas>(), "a new player's GDPR dialog is on the canvas");
 
                 // The process ends and the game starts again over the same saves.
                 PlayerLoop.Quit();

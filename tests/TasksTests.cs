@@ -123,7 +123,9 @@ namespace Tests
         protected InputPopup AddInputPopup()
         {
             var input = AddPopup<InputPopup>("input");
-            return With(input, "input", Ui<TMP_InputField>(input.transform), "header", Ui<TextMeshProUGUI>(input.transform),
+            var field = Ui<TMP_InputField>(input.transform);
+            field.inputValidator = ScriptableObject.CreateInstance<PlayerNameValidator>();
+            return With(input, "input", field, "header", Ui<TextMeshProUGUI>(input.transform),
                 "acceptLabel", Ui<TextMeshProUGUI>(input.transform), "okBtn", Ui<Button>(input.transform));
         }
 

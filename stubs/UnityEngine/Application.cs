@@ -94,12 +94,12 @@ namespace UnityEngine
 
         public static string identifier
         {
-            get { return "com.cookinggame.cookingqueen"; }
+            get { return "com.example.cookinggame"; }
         }
 
         public static string productName
         {
-            get { return "Cooking Queen"; }
+            get { return "Cooking game"; }
         }
 
         public static NetworkReachability internetReachability

@@ -253,7 +253,8 @@ namespace Core.UI
         {
             if (popup != null)
             {
-                popup.AddToQueue(queue.Count == 0);
+                // A popup on screen counts as waiting: one queued again while open or opening reopens after it closes.
+                popup.AddToQueue(queue.Count == 0 && !isPopupShown);
             }
             return popup;
         }

@@ -536,6 +536,7 @@ namespace Game.Levels
         {
             int amount = PlayerPrefs.GetInt("levelFails" + Profile.main.CurrentLevelInfo.CurrentLevelId, 0);
             PlayerPrefs.SetInt("levelFails" + Profile.main.CurrentLevelInfo.CurrentLevelId, amount + 1);
+            GameState.main.LoseLevel();
 
             levelsSoundEffect.PlayLevelFinishSound(false);
             levelAnalyticsData.money = EarnedMoney;
@@ -544,7 +545,6 @@ namespace Game.Levels
             FacebookAnalyticsManager.main.LevelFailed(levelAnalyticsData);
             MetricaAnalyticsManager.main.levelAnalyticsSender.SendFailLevelEvent(metricaLevelData);
 
-            GameState.main.LoseLevel();
             // The repeat popup appears only while the profile has attempts left. Otherwise the
             // player goes straight to the meta scene.
             if (Profile.main.totalAttempts > 0)

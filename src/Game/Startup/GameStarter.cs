@@ -86,7 +86,7 @@ namespace Game.Startup
             _senderAnalytic = (LoadingAnalyticsSender) MetricaAnalyticsManager.main.loadingAnalyticsSender;
             LoadGameConfig();
             if (!Profile.main.AplyGDPR)
-                Instantiate(_gdpr_prefab_window).UserAplyFGPREvent += Profile.main.UserApplyGDPR;
+                Instantiate(_gdpr_prefab_window, _parentCanvas.transform).UserAplyFGPREvent += Profile.main.UserApplyGDPR;
         }
 
         private void LocalizationManagerOnLocalizeEvent()

@@ -45,7 +45,9 @@ namespace UI.City
 
             // After a completed level the daily bonus is queued inside the after-level flow, and
             // the version check and unfinished dialog are skipped.
-            if (!ScenarioAfterLevel())
+            bool isLevelCompleted = ScenarioAfterLevel();
+            Singleton<GameState>.main.LastResult.Reset();
+            if (!isLevelCompleted)
             {
                 bool isReady = Singleton<GameState>.main.dailyBonusController.isDailyBonusReady;
                 bool isFirstBonus = Singleton<GameState>.main.dailyBonusController.isFirstBonus;

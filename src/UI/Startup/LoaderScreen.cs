@@ -34,11 +34,11 @@ namespace UI.Startup
             "INITIALIZATION" 
         };
         private int curTextIndex = 0;
-        private void OnAssetBundleDownloaderError(string msg, bool hasInternet)
+        private void OnAssetBundleDownloaderError(string msg, bool noInternet)
         {
             // Both branches send an analytics step and show an error popup whose OK action quits
             // the application.
-            if (hasInternet)
+            if (!noInternet)
             {
                 MetricaAnalyticsManager.main.loadingAnalyticsSender.SendLoadingStepEvent("error downloading");
                 PopupController.main.AddToQueue<LoadingErrorPopup>("loadingError").UpdateUI(

@@ -1,4 +1,5 @@
-// Engine stand-in: TextMesh Pro's TMP_InputField: its text fires onValueChanged when it changes (from code too), Select fires onSelect.
+// Engine stand-in: TextMesh Pro's TMP_InputField: its text fires onValueChanged when it changes (from code too), Select fires onSelect,
+// typed characters go through the scene's input validator.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -28,6 +29,9 @@ namespace TMPro
         [SerializeField]
         private SelectionEvent m_OnSelect = new SelectionEvent();
 
+        [SerializeField]
+        private TMP_InputValidator m_InputValidator;
+
         private bool m_HasFocus;
 
         protected TMP_InputField()
@@ -56,6 +60,32 @@ namespace TMPro
                 if (m_Text == value) return;
                 m_Text = (value ?? string.Empty).Replace("\0", string.Empty);
                 m_OnValueChanged.Invoke(m_Text);
+            }
+        }
+
+        public TMP_InputValidator inputValidator
+        {
+            get { return m_InputValidator; }
+            set { m_InputValidator = value; }
+        }
+
+        /// <summary>
+        /// What the keyboard types, one character at a time at the end of the text: a validator decides what each
+        /// character does to the text; without one the character is appended.
+        /// </summary>
+        public void Append(string input)
+        {
+            foreach (char ch in input)
+            {
+                if (m_InputValidator == null)
+                {
+                    text = m_Text + ch;
+                    continue;
+                }
+                string validated = m_Text;
+                int pos = validated.Length;
+                m_InputValidator.Validate(ref validated, ref pos, ch);
+                text = validated;
             }
         }
 
