@@ -8,13 +8,11 @@ using Core.Data.Levels;
 using Facebook.Unity;
 using Game.Profiles;
 using Game.Timing;
-using GameServer;
 using Newtonsoft.Json;
 using NUnit.Framework;
 using Scripts.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Networking;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 
@@ -63,14 +61,6 @@ namespace Tests
             return AppMetrica.ReportedEvents.Select(e => e.Name).ToArray();
         }
 
-        /// <summary>The parameters of the last event of that name, below its sub-event key.</summary>
-        private static object Sub(string name, string key)
-        {
-            var reported = AppMetrica.ReportedEvents.Last(e => e.Name == name).Parameters;
-            Assert.IsTrue(reported.ContainsKey(key), name + " has no " + key + ": " + string.Join(", ", reported.Keys));
-            return reported[key];
-        }
-
         [Test]
         public void TheFirstLoadIsTimedAcrossTheSceneSwitchAndTheServerCopyFailsWithoutStoppingTheGame()
         {
@@ -102,12 +92,11 @@ namespace Tests
         [Test]
         public void WithTheHostsRedirectedEachEventsCopyIsPostedToTheServerStandIn()
         {
-            using (var server = new FileServer(ServerData))
+            using (var server = RedirectedServer())
             {
-                System.Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
                 UIAnalyticsController.main.AddScreen(new GameObject("CityHUD", typeof(RectTransform)).transform);
                 UIAnalyticsController.main.AddScreen(new GameObject("LevelPopup", typeof(RectTransform)).transform);
-                StepUntil(() => { System.Threading.Thread.Sleep(2); return server.Count("POST", "/api/trash/logs/") == 2; });
+                StepUntilAnswered(() => server.Count("POST", "/api/trash/logs/") == 2);
                 Step(5);
                 Assert.AreEqual(2, server.Count("POST", "/api/trash/logs/"));
                 CollectionAssert.IsEmpty(errors);

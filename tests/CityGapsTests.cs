@@ -8,7 +8,6 @@ using Game;
 using Game.Boosters;
 using Game.CityScene.Loading;
 using Game.Profiles;
-using GameServer;
 using NUnit.Framework;
 using TMPro;
 using UI;
@@ -20,7 +19,6 @@ using UI.City.Settings;
 using UI.City.Store;
 using UI.City.Tasks;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Tests
@@ -276,9 +274,8 @@ namespace Tests
         [Test]
         public void ANewerStoreVersionOpensTheUpdatePopupAndLaterSkipsTheNextArrival()
         {
-            using (var server = new FileServer(ServerData))
+            using (var server = RedirectedServer())
             {
-                Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
                 LoadGame();
                 MakeCanvas();
                 var update = AddPopup<UpdateAppPopup>("updateApp");
@@ -291,7 +288,7 @@ namespace Tests
                 Set(loader, "<IsFinishBuildScene>k__BackingField", true);
                 var arrival = MakeInactive<CityAutoBehaviour>("CityAutoBehaviour", null, "hud", hud, "citySceneLoader", loader);
                 arrival.gameObject.SetActive(true);
-                StepUntil(() => { System.Threading.Thread.Sleep(2); return update.gameObject.activeSelf; });
+                StepUntilAnswered(() => update.gameObject.activeSelf);
                 Assert.AreEqual(1, server.Count("GET", "/store/apps/details"));
                 Assert.IsTrue(button.activeSelf);
 

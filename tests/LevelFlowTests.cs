@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Core;
 using Game;
 using Game.Profiles;
@@ -47,7 +46,7 @@ namespace Tests
             Opened<RepeatLevelPopup>();
             Assert.AreEqual(lives - 1, Profile.main.totalAttempts);
             Assert.AreEqual(1, PlayerPrefs.GetInt("levelFails1"));
-            var fail = (IDictionary<string, object>)AppMetrica.ReportedEvents.Last(e => e.Name == "lvlfail").Parameters["lvl1"];
+            var fail = (IDictionary<string, object>)Sub("lvlfail", "lvl1");
             Assert.AreEqual(lives, fail["lives"], "the fail event reports the lives the level started with, as the quit does");
         }
 

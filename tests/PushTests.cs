@@ -6,11 +6,9 @@ using Core.Data;
 using Game.DailyBonus;
 using Game.Profiles;
 using Game.Tasks;
-using GameServer;
 using I2.Loc;
 using NUnit.Framework;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace Tests
 {
@@ -81,11 +79,10 @@ namespace Tests
         public void WithTheHostsRedirectedTheStartCancelsTheLastRunsReminderOnTheServerStandIn()
         {
             PlayerPrefs.SetString("LastNotificationId", "last-run");
-            using (var server = new FileServer(ServerData))
+            using (var server = RedirectedServer())
             {
-                Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
                 OneSignalManager.main.Init();
-                StepUntil(() => { System.Threading.Thread.Sleep(2); return logs.Contains("Try to Clear notification:last-run from server and recieve code:200"); });
+                StepUntilAnswered(() => logs.Contains("Try to Clear notification:last-run from server and recieve code:200"));
                 Assert.AreEqual(1, server.Count("DELETE", "/api/v1/notifications/last-run"));
                 // The new reminder was posted before the answer came, so its id is kept.
                 Assert.AreEqual(OneSignal.PostedNotifications.Last().Id, PlayerPrefs.GetString("LastNotificationId"));

@@ -1,11 +1,8 @@
-using System;
 using System.Collections.Generic;
 using Game.Profiles;
 using Game.Timing;
-using GameServer;
 using NUnit.Framework;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace Tests
 {
@@ -99,15 +96,14 @@ namespace Tests
         {
             var clock = SecureTimeManager.main;
             Step(2);
-            using (var server = new FileServer(ServerData))
+            using (var server = RedirectedServer())
             {
                 // The time servers' hosts reach the server stand-in, whose answer carries a Date; the correction is the
                 // millisecond part of the clock's offset from it (0 to 999; the error path leaves 0 without asking).
-                Environment.SetEnvironmentVariable(UnityWebRequest.RedirectVariable, server.BaseUrl);
                 Set(clock, "ntpTimeAtLaunch", -1L);
                 PlayerLoop.SendApplicationPause(true);
                 PlayerLoop.SendApplicationPause(false);
-                StepUntil(() => { System.Threading.Thread.Sleep(2); return (long)Get(clock, "ntpTimeAtLaunch") != -1L; });
+                StepUntilAnswered(() => (long)Get(clock, "ntpTimeAtLaunch") != -1L);
                 Assert.AreEqual(1, server.Count("GET", "/"));
                 Assert.That((long)Get(clock, "ntpTimeAtLaunch"), Is.InRange(0L, 999L));
             }
