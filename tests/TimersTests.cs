@@ -96,16 +96,31 @@ namespace Tests
         {
             var clock = SecureTimeManager.main;
             Step(2);
-            using (var server = RedirectedServer())
+            // The time servers' hosts reach a listener whose Date is 5 s behind the device's clock.
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var listener = new System.Net.HttpListener())
             {
-                // The time servers' hosts reach the server stand-in, whose answer carries a Date; the correction is the
-                // millisecond part of the clock's offset from it (0 to 999; the error path leaves 0 without asking).
+                listener.Prefixes.Add(url + "/");
+                listener.Start();
+                listener.BeginGetContext(result =>
+                {
+                    var response = listener.EndGetContext(result).Response;
+                    response.Headers["Date"] = System.DateTime.UtcNow.AddSeconds(-5).ToString("r");
+                    response.Close();
+                }, null);
+                System.Environment.SetEnvironmentVariable(UnityEngine.Networking.UnityWebRequest.RedirectVariable, url);
                 Set(clock, "ntpTimeAtLaunch", -1L);
                 PlayerLoop.SendApplicationPause(true);
                 PlayerLoop.SendApplicationPause(false);
+                var atLaunch = (long)Get(clock, "gameDurationAtLaunch");
                 StepUntilAnswered(() => (long)Get(clock, "ntpTimeAtLaunch") != -1L);
-                Assert.AreEqual(1, server.Count("GET", "/"));
-                Assert.That((long)Get(clock, "ntpTimeAtLaunch"), Is.InRange(0L, 999L));
+                // The Date has whole seconds, so the offset is 5 to 6 s, and the play time at launch gains it.
+                var offset = (long)Get(clock, "ntpTimeAtLaunch");
+                Assert.That(offset, Is.InRange(5000L, 6500L));
+                Assert.AreEqual(atLaunch + offset, (long)Get(clock, "gameDurationAtLaunch"));
             }
         }
     }

@@ -100,9 +100,7 @@ namespace Game.Timing {
 
             TimeSpan delta = currentNtpTime - currentLocalTime;
 
-            // Milliseconds is only the millisecond component, from 0 to 999, so the check above
-            // 1000 never adds anything.
-            ntpTimeAtLaunch = delta.Milliseconds;
+            ntpTimeAtLaunch = (long)delta.TotalMilliseconds;
 
             if(ntpTimeAtLaunch>1000)
                 gameDurationAtLaunch += ntpTimeAtLaunch;
