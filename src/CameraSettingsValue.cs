@@ -67,6 +67,7 @@ public class CameraSettingsValue : MonoBehaviour
         {
             SetValue(value);
             _slider.value = value;
+            kostul = false;
         }
     }
 
