@@ -220,8 +220,8 @@ namespace CookingQueen.Scripts.Game.CityScene.IsometricView
                     var baseAssetName = _objRenderer.sprite.name.Replace("_L", String.Empty)
                                                    .Replace("_R", String.Empty);
                     var rotationSuffix = _rotating.CurrentRotation == ObjectRotation.Left ? "_L" : "_R";
-                    // The rotated lookup uses "_shh", unlike the unrotated "_ssh" name.
-                    ssShadowName = baseAssetName + "_shh" + rotationSuffix;
+                    // The rotated lookup uses "_ssh" plus the current side's suffix.
+                    ssShadowName = baseAssetName + "_ssh" + rotationSuffix;
                 }
 
                 Sprite ssShadow = _selfShadowSprites.Find(s => s.name.Equals(ssShadowName));
