@@ -38,9 +38,10 @@ namespace CookingQueen.Scripts.UI
 
 			if (OnMessageClosed != null)
 			{
-				// The callback is cleared after it runs, so each Show fires it at most once.
-				OnMessageClosed();
+				// The callback is cleared before it runs, so each Show fires it at most once.
+				Action callback = OnMessageClosed;
 				OnMessageClosed = null;
+				callback();
 			}
 		}
 	}
