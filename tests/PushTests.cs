@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Core.Analytics.CraftOneSignal;
 using Core.Data;
@@ -55,7 +56,7 @@ namespace Tests
 
         private static DateTime SendAfterUtc(Dictionary<string, object> data)
         {
-            return DateTime.Parse((string)data["send_after"]);
+            return DateTime.ParseExact((string)data["send_after"], "yyyy-MM-dd HH:mm:ss 'GMT+0000'", CultureInfo.InvariantCulture);
         }
 
         [Test]
@@ -71,7 +72,7 @@ namespace Tests
             Assert.AreEqual("We miss you", ((Dictionary<string, string>)reminder["contents"])["en"]);
             Assert.AreEqual("Come back", ((Dictionary<string, string>)reminder["headings"])["en"]);
             var hours = (SendAfterUtc(reminder) - DateTime.UtcNow).TotalHours;
-            Assert.That(hours, Is.InRange(15.9, 36.0), "in 36 hours, or at 14:00 the day after when that falls at night");
+            Assert.That(hours, Is.InRange(35.9, 51.0), "in 36 hours, or at 14:00 after the night that it falls in");
             Assert.AreEqual(OneSignal.PostedNotifications.Last().Id, PlayerPrefs.GetString("LastNotificationId"));
         }
 

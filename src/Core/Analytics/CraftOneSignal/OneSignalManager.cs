@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Core;
 using I2.Loc;
 using OneSignalPush.MiniJSON;
@@ -137,11 +138,13 @@ namespace Core.Analytics.CraftOneSignal
             StartCoroutine(CancelSheduledNotificationFromServer(lastNotificationId));
 
             // The check uses the delivery time, not the current time.
-            if (TimeBetween(DateTime.Now.AddSeconds(delayInSeconds), _nightTimeStart, _nightTimeEnd))
+            var deliveryTime = DateTime.Now.AddSeconds(delayInSeconds);
+            if (TimeBetween(deliveryTime, _nightTimeStart, _nightTimeEnd))
             {
-                // Counts from now to the set hour tomorrow, e.g. 22:00 now with hour 14 gives 16
-                // hours. If delivery lands after midnight, that is a day later.
-                delayInSeconds = ((new TimeSpan(1, _nightPeriod[type], 0, 0)) - DateTime.Now.TimeOfDay).TotalSeconds;
+                // Counts from now to the set hour on the morning that ends the delivery night:
+                // the next day for evening delivery, the same day for delivery after midnight.
+                var sendDay = deliveryTime.TimeOfDay >= _nightTimeStart ? deliveryTime.Date.AddDays(1) : deliveryTime.Date;
+                delayInSeconds = (sendDay.AddHours(_nightPeriod[type]) - DateTime.Now).TotalSeconds;
                 Debug.Log("CreateLocalNotification in night period ");
             }
 
@@ -172,9 +175,9 @@ namespace Core.Analytics.CraftOneSignal
 
                     notificationContent["app_id"] = appId;
                     notificationContent["include_player_ids"] = new List<string>() {userId};
-                    // The delay is cut to whole seconds and the time is sent in UTC with the "U"
-                    // format.
-                    notificationContent["send_after"] = (DateTime.Now.ToUniversalTime().AddSeconds((int)delayInSeconds)).ToString("U");
+                    // The delay is cut to whole seconds and the time is sent in UTC with an
+                    // invariant format and explicit zone.
+                    notificationContent["send_after"] = (DateTime.Now.ToUniversalTime().AddSeconds((int)delayInSeconds)).ToString("yyyy-MM-dd HH:mm:ss 'GMT+0000'", CultureInfo.InvariantCulture);
 
                     OneSignal.PostNotification(notificationContent,
                         (Dictionary<string, object> responseSuccess) =>
