@@ -150,6 +150,8 @@ namespace Tests
             UIAnalyticsController.main.AddScreen(popup);
             UIAnalyticsController.main.CloseScreen(hud);
             Assert.AreEqual(5, Names().Length, "a screen below the top closes silently");
+            UIAnalyticsController.main.CloseScreen(popup);
+            Assert.AreEqual(5, Names().Length, "so does the last screen");
         }
 
         [Test]

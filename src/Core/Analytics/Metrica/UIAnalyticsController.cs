@@ -74,7 +74,7 @@ namespace Core.Analytics.Metrica
         public void AddScreen(Transform screen)
         {
             openedScreens.Add(screen);
-            openedScreens.OrderBy(s => s.GetSiblingIndex());
+            openedScreens = openedScreens.OrderBy(s => s.GetSiblingIndex()).ToList();
             int l = openedScreens.Count - 1;
             if (screen == openedScreens[l])
             {
@@ -84,14 +84,14 @@ namespace Core.Analytics.Metrica
 
         /// <summary>
         /// Index and last position are read before removal, so an event fires only when the top
-        /// screen closes; a screen not in the list gives -1 and sends nothing.
+        /// screen closes and another stays open; a screen not in the list gives -1 and sends nothing.
         /// </summary>
         public void CloseScreen(Transform screen)
         {
             int i = openedScreens.IndexOf(screen);
             int l = openedScreens.Count - 1;
             openedScreens.Remove(screen);
-            if (i == l)
+            if (i == l && openedScreens.Count > 0)
             {
                 SendEvent(screen.name);
             }
