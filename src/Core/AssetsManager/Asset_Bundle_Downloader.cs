@@ -122,6 +122,7 @@ namespace Core.AssetsManager
                 if (onlyDownload)
                 {
                     AssetBundleDownloaded?.Invoke(dTag, true);
+                    _downloadingProcessCounter--;
                 }
                 else
                 {
@@ -153,10 +154,12 @@ namespace Core.AssetsManager
                     if (onlyDownload)
                     {
                         AssetBundleDownloaded?.Invoke(dTag, true);
+                        _downloadingProcessCounter--;
                     }
                     else
                     {                        
                         TextAssetDownloaded?.Invoke(ReadFileFromCacheAsText(filename), assetInfo.Tag);
+                        _downloadingProcessCounter--;
                     }             
                 }
             }
@@ -166,6 +169,7 @@ namespace Core.AssetsManager
                 if (onlyDownload & isCachedBundle)
                 {
                     AssetBundleDownloaded?.Invoke(dTag, true);
+                    _downloadingProcessCounter--;
                 }
                 else
                 {
@@ -182,7 +186,7 @@ namespace Core.AssetsManager
         private IEnumerator UpdateDownloads()
         {
             _queueBundles = new Queue<AssetInfo>(20);
-            _loadedAssetBundles = new Dictionary<string, UnityEngine.AssetBundle>(30);
+            _loadedAssetBundles = _loadedAssetBundles ?? new Dictionary<string, UnityEngine.AssetBundle>(30);
 
             while (isActiveAndEnabled)
             {
@@ -257,6 +261,8 @@ namespace Core.AssetsManager
             {
                 _assetsDownloadingCoroutines[url].Dispose();
             }
+            _assetsDownloadingCoroutines.Clear();
+            _downloadingProcessCounter = 0;
         }
         protected override void OnDestroy()
         {
@@ -440,6 +446,7 @@ namespace Core.AssetsManager
             else
             {
                 TextAssetDownloaded?.Invoke(ReadFileFromCacheAsText(data.AssetName), data.Tag);
+                _downloadingProcessCounter--;
             }
         }
 
