@@ -15,7 +15,7 @@ namespace Core
             if (callIfEventWasFired
                 && _firedEvents.Contains(eventType))
             {
-                Broadcast(eventType, MessengerMode.DONT_REQUIRE_LISTENER);
+                handler();
             }
         }
 
