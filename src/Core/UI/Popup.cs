@@ -413,6 +413,7 @@ namespace Core.UI
             private Popup popup;
             private bool isNeedToBeClosed;
             private bool isNeedToBeAddedToQueue;
+            private bool isForceClosing;
 
             public OpenningPopupState(Popup popup)
             {
@@ -440,6 +441,10 @@ namespace Core.UI
 
             private void FinishOpenning()
             {
+                if (isForceClosing)
+                {
+                    return;
+                }
                 if (isNeedToBeClosed)
                 {
                     popup.State = new ClosingPopupState(popup, false, isNeedToBeAddedToQueue);
@@ -472,11 +477,12 @@ namespace Core.UI
             }
 
             /// <summary>
-            /// FinishAnimation runs while this state is current, so FinishOpenning may set Opened
-            /// or Closing first; the Closing state assigned next then overrides it.
+            /// FinishAnimation runs while this state is current, so FinishOpenning skips its own
+            /// transition and the Closing state assigned next is the only one entered.
             /// </summary>
             public void ForceClose()
             {
+                isForceClosing = true;
                 popup.animator.FinishAnimation();
                 popup.State = new ClosingPopupState(popup, true, isNeedToBeAddedToQueue);
             }
