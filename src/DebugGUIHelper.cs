@@ -24,6 +24,8 @@ public class DebugGUIHelper : MonoBehaviour
 
     float timescale = 1;
     string debuger;
+    readonly object debugerLock = new object();
+    bool debugDirty;
     bool showDebug;
     bool showChangeVersionWindow;
     bool showeventSystem;
@@ -119,6 +121,17 @@ public class DebugGUIHelper : MonoBehaviour
             // Rewritten every frame while the event-system view is on.
             canvas.UpdateGuiDebug(EventSystem.current.ToString());
         }
+
+        if (showDebug && debugDirty)
+        {
+            string text;
+            lock (debugerLock)
+            {
+                text = debuger;
+                debugDirty = false;
+            }
+            canvas.UpdateDebug(text);
+        }
     }
 
     void ChangeVersion()
@@ -204,7 +217,10 @@ public class DebugGUIHelper : MonoBehaviour
 
     void ClearDebug()
     {
-        debuger = "";
+        lock (debugerLock)
+        {
+            debuger = "";
+        }
         canvas.UpdateDebug(debuger);
     }
     
@@ -256,16 +272,16 @@ public class DebugGUIHelper : MonoBehaviour
     {
         string time = DateTime.Now.ToString("HH:mm:ss");
         string tmpInfo = "(" + time + ") " + plugin + ": " + msg.ToString();
-        // The newest entry goes first, so the panel reads from latest to oldest.
-        debuger = tmpInfo + "\n\n" + debuger;
-
-        // Past 50000 characters the whole buffer is dropped, not trimmed.
-        if (debuger.Length >50000)
-            debuger = "";
-
-        if (showDebug)
+        lock (debugerLock)
         {
-            canvas.UpdateDebug(debuger);
+            // The newest entry goes first, so the panel reads from latest to oldest.
+            debuger = tmpInfo + "\n\n" + debuger;
+
+            // Past 50000 characters the whole buffer is dropped, not trimmed.
+            if (debuger.Length >50000)
+                debuger = "";
+
+            debugDirty = true;
         }
     }
 
