@@ -74,6 +74,7 @@ namespace Game.Audio
 
         private float _originMuzicVoulme;
         private DG.Tweening.Tween _muzicFade;
+        private bool _isPaused;
 
         protected override void Awake()
         {
@@ -177,11 +178,13 @@ namespace Game.Audio
         {
             pausebaleSfxSource.Pause();
             ambientSource.volume *= .5f;
+            _isPaused = true;
         }
 
         void IPausable.OnResume()
         {
             ambientSource.volume *= 2;
+            _isPaused = false;
             pausebaleSfxSource.UnPause();
         }
 
@@ -193,7 +196,7 @@ namespace Game.Audio
 
         void IKitchenMusic.SetMusicVolume(float value)
         {
-            ambientSource.volume = value;
+            ambientSource.volume = _isPaused ? value * .5f : value;
         }
 
         /// <summary>
