@@ -22,8 +22,8 @@ namespace Game.CityScene
         [SerializeField] private float _scrollBounceTime = 0.3f;
         [SerializeField] private float _scrollLimitXMin = -7.8f;
         /// <summary>
-        /// Kept as set in the inspector; the clamp below uses Min as the lower and Max as the upper
-        /// value.
+        /// Kept as set in the inspector; the clamp below uses the smaller of Min and Max as the lower
+        /// and the larger as the upper value.
         /// </summary>
         [SerializeField] private float _scrollLimitXMax = -78.5f;
         [SerializeField] private float _scrollLimitYMin = 15.5f;
@@ -164,8 +164,8 @@ namespace Game.CityScene
 
         private void CheckCameraBounds(Vector3 position)
         {
-            float xLimitMin = _scrollLimitXMin - _currentScrollBounds.x;
-            float xLimitMax = _scrollLimitXMax + _currentScrollBounds.x;
+            float xLimitMin = Mathf.Min(_scrollLimitXMin, _scrollLimitXMax) - _currentScrollBounds.x;
+            float xLimitMax = Mathf.Max(_scrollLimitXMin, _scrollLimitXMax) + _currentScrollBounds.x;
             float yLimitMin = _scrollLimitYMin - _currentScrollBounds.y;
             float yLimitMax = _scrollLimitYMax + _currentScrollBounds.y;
 
