@@ -71,6 +71,7 @@ namespace Game.CityScene.CityCamera
                 lastZoomFingerIds.Clear();
                 lastZoomFingerIds.Add(first.fingerId);
                 lastZoomFingerIds.Add(second.fingerId);
+                lastTouchFingerId = -1;
                 return;
             }
 
