@@ -138,9 +138,14 @@ namespace Game.CityScene
         
         public void DisableBuildingEffect(SpriteRenderer objRenderer,Sprite spriteForState)
         {
-            // Expects a child named "Scaffolding"; with none, Find returns null and .gameObject
-            // throws.
-            StartCoroutine(DestroyBuildingEffect(objRenderer.transform.Find("Scaffolding").gameObject, objRenderer,spriteForState));
+            // Expects a child named "Scaffolding"; with none, the final sprite is set at once.
+            var scaffoldingTransform = objRenderer.transform.Find("Scaffolding");
+            if (scaffoldingTransform == null)
+            {
+                objRenderer.sprite = spriteForState;
+                return;
+            }
+            StartCoroutine(DestroyBuildingEffect(scaffoldingTransform.gameObject, objRenderer,spriteForState));
         }
 
         private IEnumerator DestroyBuildingEffect(GameObject scaffolding, SpriteRenderer objRenderer, Sprite spriteForState)
