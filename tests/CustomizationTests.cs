@@ -96,12 +96,12 @@ namespace Tests
             Assert.AreEqual("", Profile.main.GetObjectStateName(House));
             Assert.IsNull(InGameTimers.main.GetTimer(House + "_Timer"), "a state without time starts no build");
 
-            // Applied again past its last state, the object refuses and keeps what it has.
+            // Applied again past its last state, the controller refuses before the object is asked.
             CustomizationController.main.ApplyCustomization(customization, false);
             Step(50);
             Assert.AreEqual(2, Profile.main.GetObjectState(House));
             Assert.IsFalse(house.enabled);
-            Assert.That(errors, Has.Some.Contains("currentState 2 / 2"));
+            Assert.IsEmpty(errors);
         }
     }
 }

@@ -119,12 +119,13 @@ namespace Game.CityScene.Customization
         }
 
         /// <summary>
-        /// The id part after the first underscore in UniqueID is the profile key. Once its saved
-        /// state reaches States.Length, every state is applied and the call does nothing.
+        /// A group keeps its state under the id after the first underscore in UniqueID, an object
+        /// under the segment-qualified id. Once that saved state reaches States.Length, every state
+        /// is applied and the call does nothing.
         /// </summary>
         public void ApplyCustomization(DCustomization customization, bool showInCamera, Action<string> onChanged = null)
         {
-            var customId = customization.UniqueID.Split('_')[1];
+            var customId = IsGroup(customization) ? customization.UniqueID.Split('_')[1] : ObjectIdFromCustomization(customization);
 
             if (Profile.main.GetObjectState(customId) >= customization.States.Length)
                 return;
