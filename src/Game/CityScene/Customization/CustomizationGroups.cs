@@ -83,7 +83,7 @@ namespace Game.CityScene.Customization
                 // The old parent is hidden first and the new one is shown only after that, so the
                 // camera visits them in order.
                 DeactivateOldGroup(oldGroupName, showInCamera, 
-                    () => ActivateNewGroup(newGroupName, true, customization, newIdx, onGroupChanged));
+                    () => ActivateNewGroup(newGroupName, showInCamera, customization, newIdx, onGroupChanged));
             }
         }
 
