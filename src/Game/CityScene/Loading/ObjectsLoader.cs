@@ -192,7 +192,7 @@ namespace Game.CityScene.Loading
         /// </summary>
         private IEnumerator UpdateObjectsCoroutine(LoadingArea loadingArea, ParsedObject[] objs)
         {
-            _allObjInstantiated = false;
+            _allObjInstantiated = objs.Length == 0;
             var k = 0;
             for (int i = 0; i < objs.Length; i++)
             {
@@ -221,6 +221,8 @@ namespace Game.CityScene.Loading
             // A full pass follows the smooth load so ShowAll can apply once building is finished.
             if (_showAlways)
                 UpdateObjects(false);
+            else if (AllObjectsInstantiated != null)
+                AllObjectsInstantiated();
         }
 
         private LoadingArea GetLoadingArea()
