@@ -97,7 +97,8 @@ namespace Tests
             foreach (var due in new[] { tomorrow.AddHours(15), tomorrow.AddHours(3) })
             {
                 InGameTimers.main.RemoveTimer("daily_bonus_timer");
-                InGameTimers.main.CreateTimer("daily_bonus_timer", (float)(due - DateTime.Now).TotalSeconds);
+                // The bonus unlocks at due, a day before its timer ends.
+                InGameTimers.main.CreateTimer("daily_bonus_timer", (float)(due.AddDays(1) - DateTime.Now).TotalSeconds);
                 new DailyBonusController().RegistratePushNotification();
                 Assert.AreEqual("Your gift is ready", ((Dictionary<string, string>)Last()["contents"])["en"]);
                 var expected = due.Hour == 3 ? tomorrow.AddHours(10) : due;

@@ -61,12 +61,12 @@ namespace Game.DailyBonus
 
         public void RegistratePushNotification()
         {
-            if (dailyBonusTimer != null && !dailyBonusTimer.elapsed)
+            if (dailyBonusTimer != null && !dailyBonusTimer.elapsed && dailyBonusTimer.secondsToEnd > DAILY_BONUS_TIME)
             {
                 string title = LocalizationManager.GetTranslation("Notifications/DAILY_BONUS_NOTIFICATION_TITLE_1");
                 string body = LocalizationManager.GetTranslation("Notifications/DAILY_BONUS_NOTIFICATION_1");
-                // The reminder fires when the timer ends, a full day after the bonus unlocks.
-                OneSignalManager.main.CreateLocalNotification(OneSignalManager.PushType.DailyBonusAvailable, body, title, dailyBonusTimer.secondsToEnd);
+                // The reminder fires when the bonus unlocks, a full day before the timer ends.
+                OneSignalManager.main.CreateLocalNotification(OneSignalManager.PushType.DailyBonusAvailable, body, title, dailyBonusTimer.secondsToEnd - DAILY_BONUS_TIME);
             }
         }
 
