@@ -37,8 +37,8 @@ namespace Game.Dialogs
 
         public void ShowFirstDialog(Action onFinished = null)
         {
-            // Throws if the data storage has no DDialog at all; onFinished is not passed on.
-            ShowDialog(Data.First<DDialog>().UniqueID);
+            // Throws if the data storage has no DDialog at all; onFinished is passed on.
+            ShowDialog(Data.First<DDialog>().UniqueID, onFinished);
 
         }
         public void ShowDialog(string id, Action onFinished = null)
