@@ -123,8 +123,8 @@ namespace Game.Dialogs
                 }
                 // Case-insensitive parse; an empty or unknown position throws.
                 Position = (KitchenEntrance)Enum.Parse(typeof(KitchenEntrance), data.Position, true);
-                // Only a null TaskId skips the lookup; an empty one is still looked up.
-                TaskName = data.TaskId == null ? null : Data.ById<DTask>(data.TaskId).name;
+                // A null or empty TaskId skips the lookup.
+                TaskName = string.IsNullOrEmpty(data.TaskId) ? null : Data.ById<DTask>(data.TaskId).name;
             }
         }
     }
