@@ -108,7 +108,8 @@ namespace Game
             {
                 ClearKitchensConfigs();
             }
-            // Subscribes again on every call; only a "currentKitchen" result unsubscribes.
+            // Keeps a single subscription; only a "currentKitchen" result unsubscribes.
+            Singleton<AssetBundleDownloader>.main.AssetsDownloaded -= OnKitchenAssetsDownloaded;
             Singleton<AssetBundleDownloader>.main.AssetsDownloaded += OnKitchenAssetsDownloaded;
             string kitchenId = Profile.main.CurrentLevelInfo.KitchenId;
             // Bundle URLs use the lower-case kitchen id. IsLoading becomes false only when the
@@ -137,6 +138,7 @@ namespace Game
             // kitchen again.
             if (RestaurantNames.Length == gameKitchens.Count) 
                 return;
+            Singleton<AssetBundleDownloader>.main.AssetsDownloaded -= OnKitchenAssetsDownloaded;
             Singleton<AssetBundleDownloader>.main.AssetsDownloaded += OnKitchenAssetsDownloaded;
             for (var i = 0; i < RestaurantNames.Length; i++)
             {
