@@ -164,7 +164,7 @@ namespace Tests
         protected void CookPancakes()
         {
             stovePrefab.containsProductBase = true;
-            pancake = Asset<ComplexProduct>("pancake");
+            pancake = Asset<ComplexProduct>("01_01_01");
             pancake.canBeOrdered = true;
             pancake.transitions = new ProductTransition[0];
 
@@ -183,7 +183,7 @@ namespace Tests
 
             var tray = new GameObject("tray");
             tray.transform.SetParent(prefabs, false);
-            var skeleton = Spine<SkeletonAnimation>(tray.transform, "empty", "pancake");
+            var skeleton = Spine<SkeletonAnimation>(tray.transform, "empty", "01_01_01");
             var data = skeleton.skeletonDataAsset;
             UnityEngine.Object.DestroyImmediate(skeleton.gameObject);
             SkeletonRenderer.AddSpineComponent<SkeletonAnimation>(tray, data);
@@ -276,7 +276,7 @@ namespace Tests
         /// </summary>
         protected void PourJuice()
         {
-            juice = Asset<AutoCookingProduct>("juice");
+            juice = Asset<AutoCookingProduct>("01_02_01");
             var go = new GameObject("juicer");
             go.transform.SetParent(prefabs, false);
             Make<BoxCollider2D>("Tap", go.transform);

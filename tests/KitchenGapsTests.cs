@@ -43,7 +43,7 @@ namespace Tests
         [Test]
         public void TheJuicerPoursByItselfAndATapServesTheVisitorWhoOrderedJuice()
         {
-            Set(DataManager.Data.ById<DLevelQueue>("1"), "<FixedOrders>k__BackingField", new[] { "juice" });
+            Set(DataManager.Data.ById<DLevelQueue>("1"), "<FixedOrders>k__BackingField", new[] { "010201" });
             PourJuice();
             StartKitchen();
             var paid = 0;

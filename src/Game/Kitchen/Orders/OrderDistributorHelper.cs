@@ -9,13 +9,13 @@ namespace Game.Kitchen.Orders {
         /// <param name="productId">в виде "09_01_01"</param>
         /// <returns>если продукт совпадает то true. Нужно для задания веса продукта.</returns>
         public static bool IsEqualProductWeightId(string productWeightId,string productId) {
-            // Digits in productId are skipped, and every other character must match
+            // Separators (non-digits) in productId are skipped, and every digit must match
             // productWeightId in order, with both strings fully consumed.
             for(int i = 0,j=0; j < productId.Length || i < productWeightId.Length;) {
                 if(j >= productId.Length) {
                     return false;
                 }
-                if(char.IsNumber(productId[j])) {
+                if(!char.IsNumber(productId[j])) {
                     j++;
                     continue;
                 }
