@@ -108,6 +108,7 @@ namespace Game.Kitchen.Utensils.Animations
             // the next PlayBeforeCooking.
             animator.state.SetAnimation(0, openDoorAnimationName, false);
             animator.timeScale = 0;
+            active = false;
             OnFinished?.Invoke();
         }
 
