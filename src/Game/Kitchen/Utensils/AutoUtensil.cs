@@ -12,9 +12,9 @@ namespace Game.Kitchen.Utensils {
 
                 protected virtual void Awake() {
                         slots = GetComponentsInChildren<AutoUtensilSlot>();
-                        // ?? bypasses Unity's overloaded null check, so a destroyed but assigned
-                        // collider is not replaced.
-                        tapCollider = tapCollider ?? GetComponentInChildren<BoxCollider2D>();
+                        // == uses Unity's overloaded null check, so a destroyed or unassigned
+                        // collider is replaced.
+                        if (tapCollider == null) tapCollider = GetComponentInChildren<BoxCollider2D>();
 
                         ActivityHandler.RegisterClickable(this, tapCollider.gameObject);
                 }
