@@ -366,8 +366,8 @@ namespace Game.Kitchen.Utensils
             }
 
             /// <summary>
-            /// This state replaces itself when the animation finishes. The handler is never
-            /// unsubscribed, so each put adds another subscriber to the same animation.
+            /// This state replaces itself when the animation finishes. The handler unsubscribes
+            /// itself when it runs, so each put has one subscriber on the animation.
             /// </summary>
             private void PlayBeforeCookingAnimation()
             {
@@ -377,6 +377,7 @@ namespace Game.Kitchen.Utensils
 
             private void OnAnimationFinished()
             {
+                cookingUtensil.beforeCookingAnimation.OnFinished -= OnAnimationFinished;
                 cookingUtensil.state = new RawCookingUtensilState(cookingUtensil, activeTransition);
                 cookingUtensil.Notify("START_COOKING");
             }
