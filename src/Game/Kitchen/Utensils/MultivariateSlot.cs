@@ -81,7 +81,7 @@ namespace Game.Kitchen.Utensils
             // The consume animation runs on a clone of the slot's renderer, because the slot
             // object itself is hidden during the transfer.
             consumedAnimationRenderer = animator.GetRenderTarget().Clone();
-            consumedAnimationRenderer.SetParent(transform);
+            consumedAnimationRenderer.SetParent(transform.parent);
             consumedAnimation = consumedAnimationRenderer.AddComponent<ConsumedProductAnimation>();
         }
 
