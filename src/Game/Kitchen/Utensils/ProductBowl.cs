@@ -29,9 +29,9 @@ namespace Game.Kitchen.Utensils
         protected override void Awake()
         {
             base.Awake();
-            // The `??` operator does not see Unity's fake null, so this fallback runs only when
-            // the field truly holds no reference.
-            clickCollider = clickCollider ?? GetComponent<BoxCollider2D>();
+            // Unity's overloaded `==` also treats an unassigned or destroyed reference as null, so
+            // the fallback runs in both cases.
+            if (clickCollider == null) clickCollider = GetComponent<BoxCollider2D>();
             transferAnimations = GetComponentsInChildren<ProductTransferAnimation>();
         }
 
