@@ -73,6 +73,7 @@ namespace Game.Kitchen.Visitors.Animations {
         track.TimeScale = 2f;
       } else {
         OnAnimationFinished?.Invoke();
+        return;
       }
 
       // The speed just set is saved as the resume speed, then frozen, so Resume restores 2 or -2
