@@ -12,7 +12,7 @@ namespace Game.Kitchen.Visitors.Spawning
         /// Spawning is allowed only while the current queue has a visitor whose cooldown has
         /// passed.
         /// </summary>
-        public bool spawningAllowed => visitorQueue.hasVisitor;
+        public bool spawningAllowed => visitorQueue != null && visitorQueue.hasVisitor;
         
         /// <summary>
         /// A total of -1 marks that no extra wave is waiting.
@@ -25,7 +25,7 @@ namespace Game.Kitchen.Visitors.Spawning
 
         public void SetAdditionalVisitors(int levelCounterAdditionalValue)
         {
-           visitorQueue = queueRunner.RunQueueWith(new WaveSettings());
+           _nextSettings.TotalVisitors = levelCounterAdditionalValue;
         }
 
         public SpawnLaw(
@@ -35,8 +35,8 @@ namespace Game.Kitchen.Visitors.Spawning
             this.settingsRepository = settingsRepository;
             this.queueRunner = queueRunner;
             
-            // When no wave can start yet, no queue is created, and Update would then read a null
-            // queue.
+            // When no wave can start yet, no queue is created, and Update then keeps trying to
+            // start one.
             TryStartNextQueue();
         }
         
@@ -74,7 +74,7 @@ namespace Game.Kitchen.Visitors.Spawning
         /// </summary>
         public void Update(float deltaTime)
         {
-            if (visitorQueue.finished)
+            if (visitorQueue == null || visitorQueue.finished)
             {
                 TryStartNextQueue();
                 return;
