@@ -393,6 +393,7 @@ namespace Game.Levels
             }
             else
             {
+                StopLevelProcess();
                 InterruptGame();
             }
         }
