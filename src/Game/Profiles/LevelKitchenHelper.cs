@@ -108,7 +108,7 @@ namespace Game.Profiles
                 return;
             }
             // Clears the finished flag when more levels are available in the current kitchen.
-            if (_kitchenLevelMapper[KitchenId].Count > _currentLevelIndex)
+            if (_kitchenLevelMapper[KitchenId].Count - 1 > _currentLevelIndex)
             {
                 PlayerPrefs.DeleteKey(KEY_FINISH);
                 PlayerPrefs.Save();
