@@ -52,11 +52,14 @@ namespace Tests
         {
             UserResources.main.ChangeCurrencyAmount(Currency.Gem, 5);
             new ObjectFileReader<TasksData>().ReadData().ActivateTask("task1");
+            Profile.main.AddBooster(Booster.JazzBand, 2);
             EditSave("profile_r.dat", json => json["param.02"]["v"] = (int)json["param.02"]["k"] ^ 9999);
             EditSave("profile_s.dat", json => json["burger.v1.3"] = false);
+            EditSave("profile.dat", json => json["burger.v1.03"] = 7);
 
             NextStart();
 
+            Assert.AreEqual(0, Profile.main.GetTotalBoostersOf(Booster.JazzBand));
             Assert.AreEqual(100, UserResources.main.totalCoins);
             Assert.AreEqual(25, UserResources.main.totalGems);
             Assert.IsFalse(new ObjectFileReader<TasksData>().ReadData().IsActiveTask("task1"));

@@ -142,7 +142,7 @@ namespace Game.Profiles
           switch (name)
           {
             case "hash":
-              loadedCheckSum = string.Empty;
+              loadedCheckSum = info.GetString(name);
               break;
             case "burger.v1.01":
               kitchens = (List<KitchenProgress>)info.GetValue(name, typeof(List<KitchenProgress>));
