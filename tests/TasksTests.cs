@@ -271,10 +271,10 @@ namespace Tests
                 var index = chapters.GetChapterRewardIndex("Chapter_1");
                 rewards.Add(index);
                 Profile.main.SetChapterReward("Chapter_1", index);
-                if (task < 2) rewards.Add(chapters.GetChapterRewardIndex("Chapter_1"));
+                rewards.Add(chapters.GetChapterRewardIndex("Chapter_1"));
             }
 
-            Assert.AreEqual(new[] { 0, -1, 1, -1, 2 }, rewards.ToArray());
+            Assert.AreEqual(new[] { 0, -1, 1, -1, 2, -1 }, rewards.ToArray(), "the last reward too is taken once, after Chapter_2 opens");
             Assert.AreEqual("Chapter_2", chapters.CurrentChapterID);
         }
     }

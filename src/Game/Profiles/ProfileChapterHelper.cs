@@ -38,7 +38,10 @@ namespace Game.Profiles
             {
                 var badge = storage.First<DChapters>();
                 progressData.CurrentChapterID = badge.UniqueID;
-
+                if (!progressData.chapters.Any(o => o.ChapterId == CurrentChapterID))
+                {
+                    UpdateChapterProgress(new ChapterProgress(), CurrentChapterID);
+                }
             }
         }
 
@@ -92,9 +95,8 @@ namespace Game.Profiles
             int chapterProgress = GetChapterProgress(idChapter);
             if (chapterProgress == chapterConfig.RewardOneTask)
             {
-                // Claimed state is looked up on CurrentChapterID, not idChapter, so the two should
-                // match when this is called.
-                if (RewardIsReceived(CurrentChapterID, 0))
+                // Claimed state is looked up on idChapter.
+                if (RewardIsReceived(idChapter, 0))
                 {
                     return -1;
                 }
@@ -102,7 +104,7 @@ namespace Game.Profiles
             }
             else if (chapterProgress == chapterConfig.RewardTwoTask)
             {
-                if (RewardIsReceived(CurrentChapterID, 1))
+                if (RewardIsReceived(idChapter, 1))
                 {
                     return -1;
                 }
@@ -110,7 +112,7 @@ namespace Game.Profiles
             }
             else if (chapterProgress == chapterConfig.TasksCount)
             {
-                if (RewardIsReceived(CurrentChapterID, 2))
+                if (RewardIsReceived(idChapter, 2))
                 {
                     return -1;
                 }
