@@ -17,6 +17,8 @@ namespace UI.Animations
 
         private Vector2 _position = Vector2.zero;
         private RectTransform rectTrns;
+        private float _textAlpha = 1;
+        private float _imgAlpha = 1;
         public Transform ParentTrns;
         /// <summary>
         /// Stores the authored anchored position so each enable can put the label back before the
@@ -26,6 +28,8 @@ namespace UI.Animations
         {
             rectTrns = transform as RectTransform;
             _position = rectTrns.anchoredPosition;
+            _textAlpha = _text.alpha;
+            _imgAlpha = _img.color.a;
         }
 
         private void OnEnable()
@@ -46,6 +50,8 @@ namespace UI.Animations
             // draws above its new siblings; it is not moved back to its original parent.
             rectTrns.SetParent(ParentTrns, true);
             rectTrns.SetAsLastSibling();
+            _text.alpha = _textAlpha;
+            _img.color = new Color(_img.color.r, _img.color.g, _img.color.b, _imgAlpha);
             _text.DOFade(0, animationTime);
             _img.DOFade(0, animationTime); 
             // The rise is always 150 units over 1 second regardless of animationTime; both images

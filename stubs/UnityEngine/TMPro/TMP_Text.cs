@@ -46,6 +46,18 @@ namespace TMPro
             set { m_maxVisibleCharacters = value; }
         }
 
+        /// <summary>The alpha of the text's colour.</summary>
+        public float alpha
+        {
+            get { return color.a; }
+            set
+            {
+                var c = color;
+                c.a = value;
+                color = c;
+            }
+        }
+
         public TextAlignmentOptions alignment
         {
             get { return m_textAlignment; }
