@@ -126,7 +126,7 @@ namespace UI.City
         {
             // The timer is shown only after level "3" is passed and throws if no timer child
             // exists.
-            GetComponentInChildren<DailyBonusTimer>().gameObject.SetActive(Profile.main.CurrentLevelInfo.IsPassLockLevel("3"));
+            GetComponentInChildren<DailyBonusTimer>(true).gameObject.SetActive(Profile.main.CurrentLevelInfo.IsPassLockLevel("3"));
         }
 
         public void SetVersionButtonActive( bool isActive)
