@@ -1,4 +1,5 @@
 using Core;
+using System.Collections.Generic;
 using Game.DailyBonus;
 using Game.Rewards;
 using UnityEngine;
@@ -26,6 +27,7 @@ namespace UI.City.DailyBonus
 		[Tooltip("The parent object for all bonus fields.")]
 		public Transform bonusParent;
         private DailyBonusField[] bonusFields;
+        private readonly List<GameObject> _plusObjects = new List<GameObject>();
 
         /// <summary>
         /// Set after the amounts are multiplied, so the next InitDayUI rebuilds the fields from
@@ -66,10 +68,9 @@ namespace UI.City.DailyBonus
 		public void InitDayUI(DDailyBonus data, DailyBonusField bonusFieldPrefab, GameObject plusObjectPrefab)
 		{
 			var rewardAmount = data.reward.Count;
-			// Only the bonus fields are destroyed, using the new reward count; the plus images
-			// from the previous build remain under the parent.
+			// The bonus fields and plus images from the previous build are destroyed.
 			if (_forceReInit)
-				ClearBonusFields(rewardAmount);
+				ClearBonusFields(bonusFields.Length);
 			
 			_forceReInit = false;
 			bonusFields = new DailyBonusField[rewardAmount];
@@ -88,7 +89,7 @@ namespace UI.City.DailyBonus
 
 				// Put a plus between rewards.
 				if (i < rewardAmount - 1)
-					Instantiate(plusObjectPrefab, bonusParent);
+					_plusObjects.Add(Instantiate(plusObjectPrefab, bonusParent));
 			}
 		}
 
@@ -98,6 +99,12 @@ namespace UI.City.DailyBonus
 			{
 				Destroy(bonusFields[i].gameObject);
 			}
+
+			foreach (var plus in _plusObjects)
+			{
+				Destroy(plus);
+			}
+			_plusObjects.Clear();
 		}
 
 		/// <summary>
