@@ -101,10 +101,28 @@ namespace UI.City.Dialogs
         {
             // The card is peeked, not popped, so it stays counted as on screen until its hide
             // tween completes.
-            _inScreenCards.Peek().MoveCardToAnchorPos(_cardPoses.OutScreen, _duration, Ease.InBack, WhenApearCardFinish);
+            var hidingCard = _inScreenCards.Peek();
+            hidingCard.MoveCardToAnchorPos(_cardPoses.OutScreen, _duration, Ease.InBack, () => ReturnCardToQueue(hidingCard));
             // The new card is pushed on top while the old one is still animating, so the callback
-            // below pops the new card, not the hiding one.
+            // removes the hiding card itself rather than the top card.
             ShowNextReplic(replic);
+        }
+
+        private void ReturnCardToQueue(TaskIntroduceCard card)
+        {
+            var above = new Stack<TaskIntroduceCard>();
+            while (_inScreenCards.Count > 0)
+            {
+                var top = _inScreenCards.Pop();
+                if (top == card)
+                {
+                    _outScreenCards.Enqueue(card);
+                    break;
+                }
+                above.Push(top);
+            }
+            while (above.Count > 0)
+                _inScreenCards.Push(above.Pop());
         }
 
         private void WhenApearCardFinish()
@@ -138,8 +156,7 @@ namespace UI.City.Dialogs
             }
 
             yield return new WaitForSeconds(_duration);
-            // These cards are never popped back into the off-screen queue here, so after this
-            // routine IsPlaying stays true and those cards cannot be dequeued again.
+            // These cards are returned to the off-screen queue once their hide tweens finish.
             foreach (var card in _inScreenCards)
             {
                 card.MoveCardToAnchorPos(_cardPoses.OutScreen, _duration, Ease.InBack);
@@ -148,6 +165,8 @@ namespace UI.City.Dialogs
             
             // Waits for the last hide tween before the callback.
             yield return new WaitForSeconds(_duration);
+            while (_inScreenCards.Count > 0)
+                _outScreenCards.Enqueue(_inScreenCards.Pop());
             
             callback();
             
