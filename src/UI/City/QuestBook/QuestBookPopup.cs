@@ -51,9 +51,11 @@ namespace UI.City.QuestBook
 		{
 			CloseAllTabs();
 
-			if (onCloseAction.Value != null && currentTabNumber == onCloseAction.Key)
+			var closeAction = onCloseAction;
+			onCloseAction = default(KeyValuePair<int, Action>);
+			if (closeAction.Value != null && currentTabNumber == closeAction.Key)
 			{
-				onCloseAction.Value();
+				closeAction.Value();
 			}
 		}
 
