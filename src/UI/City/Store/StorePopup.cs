@@ -41,6 +41,7 @@ namespace UI.City.Store
 		protected override void InitUI()
 		{
 			InitializePages();
+			onClosed -= CallClosedAction;
 			onClosed += CallClosedAction;
 		}
 
