@@ -55,6 +55,10 @@ namespace UI.City.Tasks
                                                        {
                                                            StartCoroutine(RewardAnimation());
                                                        }
+                                                       else
+                                                       {
+                                                           Core.UI.PopupController.main.blockUITouch = false;
+                                                       }
                                                    },
                                                rewardBoxIcon.rectTransform.parent,
                                                rewardBoxIcon.rectTransform, startPos.position,
@@ -78,6 +82,7 @@ namespace UI.City.Tasks
             if(backAnimTween != null)
                 backAnimTween.Kill(true);
             backAnimTween = null;
+            Core.UI.PopupController.main.blockUITouch = false;
             
         }
 
