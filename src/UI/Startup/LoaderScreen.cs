@@ -90,9 +90,6 @@ namespace UI.Startup
             {
                 UIAnalyticsController.main.CloseScreen(transform);
             }
-            // The bar is cleared on disable, so any progress update after this would hit a null
-            // reference.
-            progressBar = null;
         }
 
         public override void OnProgressCompleted()
