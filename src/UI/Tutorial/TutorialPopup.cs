@@ -55,6 +55,8 @@ namespace UI.Tutorial
 
         private TutorialClicksRegistrator clicksRegistrator;
 
+        private Coroutine handAnimCoroutine;
+
         private void OnEnable()
         {
             // Ticks the skeleton by zero time so the hand shows its pose on the first enabled
@@ -221,7 +223,11 @@ namespace UI.Tutorial
             if (!string.IsNullOrEmpty(handParameters.animationName))
             {
                 handAnimation.Initialize(true);
-                StartCoroutine(LoopAndDelayHandAnim(handParameters.animationName));
+                if (handAnimCoroutine != null)
+                {
+                    StopCoroutine(handAnimCoroutine);
+                }
+                handAnimCoroutine = StartCoroutine(LoopAndDelayHandAnim(handParameters.animationName));
             }
         }
 
