@@ -150,9 +150,18 @@ namespace UI.UIEffects
         /// </summary>
         private void FlyWithCurvaTo(RectTransform flyingTransform, CurvaPool pool, Vector3 endPos, Vector3 scale, float duration, TweenCallback onComplete)
         {
-            // Get returns null once every curve of the pool is in use, so more simultaneous
-            // flights than curves in the pool would fail inside the tween setter.
+            // Get returns null once every curve of the pool is in use; such a flight then
+            // moves in a straight line instead of along a curve.
             var curve = pool.Get(flyingTransform.position, endPos);
+            if (curve == null)
+            {
+                DOTween.Sequence().Append(flyingTransform.DOMove(endPos, duration))
+                    .Join(flyingTransform.DOScale(scale, duration))
+                    .SetEase(Ease.InQuad)
+                    .OnComplete(onComplete);
+                return;
+            }
+
             onComplete += () => pool.Return(curve);
 
             // The tween runs 0 to 100 and is scaled by 0.01, so the curve is sampled from 0 to 1;
