@@ -28,7 +28,7 @@ namespace BE
         {
             // A reference set in the Inspector is kept. Only an unassigned field is looked up on
             // this object.
-            textMesh = textMesh ?? GetComponent<TMPro.TextMeshProUGUI>();
+            if (textMesh == null) textMesh = GetComponent<TMPro.TextMeshProUGUI>();
         }
     }
 }

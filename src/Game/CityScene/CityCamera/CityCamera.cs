@@ -161,7 +161,7 @@ namespace Game.CityScene.CityCamera
         {
             if (_showGizmos)
             {
-                _cityCamera = _cityCamera ?? GetComponent<Camera>();
+                if (_cityCamera == null) _cityCamera = GetComponent<Camera>();
                 if (_cameraBounds == null)
                     _cameraBounds = GetComponentInChildren<BoxCollider2D>() ?? new GameObject("CameraBorder").AddComponent<BoxCollider2D>();
 

@@ -55,8 +55,8 @@ namespace Game.Kitchen.Utensils
             base.Awake();
 
             // Uses the collider assigned in the Inspector, and falls back to the required one on
-            // this object. The ?? test skips Unity's destroyed-object null check.
-            tapArea = tapArea ?? GetComponent<Collider2D>();
+            // this object; == also sees Unity's unassigned or destroyed reference as null.
+            if (tapArea == null) tapArea = GetComponent<Collider2D>();
             soundHelper = GetComponent<CookingUtensilSound>();
             // The starting state hides every transition timer. soundHelper must be read first,
             // because later states use it.
