@@ -372,7 +372,7 @@ namespace Game.Kitchen.Utensils
 
             public override void ForceAddIngredient(Ingredient ingredient)
             {
-                tray.state = new FullTrayState(tray, product.TakeProduct(ingredient) as ComplexProduct);
+                tray.state = new FullTrayState(tray, product.TakeProduct(ingredient));
             }
 
             private class ProductTransferTarget : IProductTransferTarget
@@ -401,7 +401,7 @@ namespace Game.Kitchen.Utensils
                 {
                     // The new product is built only when the transfer completes. Until then the
                     // tray stays in the waiting state.
-                    tray.state = new FullTrayState(tray, currentTrayProduct.TakeProduct(transferredIngredient) as ComplexProduct);
+                    tray.state = new FullTrayState(tray, currentTrayProduct.TakeProduct(transferredIngredient));
                 }
             }
         }

@@ -31,9 +31,9 @@ namespace Game.Kitchen.Visitors
                 Render = anim.GetComponent<Renderer>();
             }
 
-            public void SetRender(string utensilsontable, int order)
+            public void SetRender(string sortingLayerName, int order)
             {
-                Render.sortingLayerName = utensilsontable;
+                Render.sortingLayerName = sortingLayerName;
                 Render.sortingOrder = order;
             }
             

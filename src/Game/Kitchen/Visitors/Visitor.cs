@@ -414,12 +414,12 @@ namespace Game.Kitchen.Visitors
 
             private bool ShouldVisitorLeaverAfterPatienceFellBelowZero()
             {
-                int log;
+                int levelNumber;
                 // Level ids that are not numbers count as past the threshold, so those visitors do
                 // leave.
-                if(int.TryParse(Profiles.Profile.main.CurrentLevelInfo.CurrentLevelId, out log))
+                if(int.TryParse(Profiles.Profile.main.CurrentLevelInfo.CurrentLevelId, out levelNumber))
                 {
-                    if(log <= NotLeaveWithZeroPatienceTillThatLevel)
+                    if(levelNumber <= NotLeaveWithZeroPatienceTillThatLevel)
                     {
                         return false;
                     }

@@ -58,7 +58,7 @@ namespace Game.Kitchen.Visitors
 
 		public IEnumerator<IVisitor> GetEnumerator()
 		{
-			return visitors.GetEnumerator() as IEnumerator<IVisitor>;
+			return visitors.GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

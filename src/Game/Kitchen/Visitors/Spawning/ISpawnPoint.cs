@@ -26,9 +26,9 @@ namespace Game.Kitchen.Visitors.Spawning
 
         void AnimateBubble();
         /// <summary>
-        /// Fills the wait timer from visitorWaitTime and the second value.
+        /// Fills the wait timer from the time and fraction left.
         /// </summary>
-        void FillTimer(float visitorWaitTime, float f);
+        void FillTimer(float timeLeftToEnd, float percentLeftToEnd);
 
         Vector3 GetPositionOfItem(int orderedItemIndex);
 
@@ -39,7 +39,7 @@ namespace Game.Kitchen.Visitors.Spawning
         /// <summary>
         /// Hides an item and calls back when the second animation is due.
         /// </summary>
-        void HideOrderItem(int itemIndex, int currentLevel, Action onWaitSecondAnimation);
+        void HideOrderItem(int itemIndex, int comboLevel, Action onWaitSecondAnimation);
 
         void ShowLikeAnimation(Action onWaitSecondAnimation);
 

@@ -38,20 +38,20 @@ namespace Game.Kitchen.Visitors.Spawning
             KitchenScanner kscanner = new KitchenScanner();
             OrderFabric orderfabric = new OrderFabric();
 
-            IOrderItem[] imat = kscanner.ScanForAvailableProducts();
+            IOrderItem[] availableProducts = kscanner.ScanForAvailableProducts();
 
             if (levelFixedOrders != null && levelFixedOrders.Length > 0)
-                orderAlgorithmRepository.AddAlgorithm(new FixedOrdersAlgorithm(levelFixedOrders, imat, orderfabric));
+                orderAlgorithmRepository.AddAlgorithm(new FixedOrdersAlgorithm(levelFixedOrders, availableProducts, orderfabric));
 
             // With both a visitor count and a product count, 1000 random-order algorithms are
             // queued; otherwise 1000 fixed-order algorithms are queued, built from the fixed
             // orders even if none were given.
             if(ds.numberOfVisitors>0 && ds.numberOfProducts>0)
                 for (int i = 0; i < 1000; i++)
-                    orderAlgorithmRepository.AddAlgorithm(new FiniteRandomOrdersAlgorithm(ds, imat, orderfabric,orderlimit));
+                    orderAlgorithmRepository.AddAlgorithm(new FiniteRandomOrdersAlgorithm(ds, availableProducts, orderfabric,orderlimit));
 else
       for (int i = 0; i < 1000; i++)
-                    orderAlgorithmRepository.AddAlgorithm(new FixedOrdersAlgorithm(levelFixedOrders, imat, orderfabric));
+                    orderAlgorithmRepository.AddAlgorithm(new FixedOrdersAlgorithm(levelFixedOrders, availableProducts, orderfabric));
 
 
             orderDistributor = new OrderDistributor(orderAlgorithmRepository);
