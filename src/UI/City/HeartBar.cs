@@ -59,7 +59,7 @@ namespace UI.City
             heartAmmountText.text = totalAttempts.ToString();
             // The string is only switched to the full-lives text at exactly 5 hearts. Nothing here
             // switches it back when the count drops.
-            if (totalAttempts == 5)
+            if (totalAttempts == Game.Profiles.Profile.MAX_ATTEMPTS)
             {
                 timeBar.SetStringID("ATTEMTPS_FULL");
             }

@@ -42,7 +42,7 @@ namespace UI.Kitchen
             points [points.Length - 1] = GetEndPosition();
                 
             // Waits 1 s, then moves along a Catmull-Rom path sampled at 10 points per segment.
-            mySequence.AppendInterval(1.0f).Append (((Transform)booster).DOPath (points, _animationDuration, PathType.CatmullRom, PathMode.Sidescroller2D, 10));
+            mySequence.AppendInterval(1.0f).Append (booster.DOPath (points, _animationDuration, PathType.CatmullRom, PathMode.Sidescroller2D, 10));
             
             // Each call takes the next slot. Calls beyond the slot child count make GetChild
             // throw.

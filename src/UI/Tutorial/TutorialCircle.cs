@@ -66,7 +66,7 @@ namespace UI.Tutorial
 
         private void SetDirectPosition(TutorialPositionParameters circleParameters)
         {
-            transform.localPosition = (Vector3)circleParameters.position;
+            transform.localPosition = circleParameters.position;
         }
 
         private void SetScale(float scale)

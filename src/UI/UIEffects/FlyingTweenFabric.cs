@@ -328,7 +328,7 @@ namespace UI.UIEffects
         /// </summary>
         public void PlayCoinsEarnAnimation(int coins, bool delay, Action onFinishAnimation)
         {
-            var coinsAmount = Mathf.CeilToInt((float)coins / 100f);
+            var coinsAmount = Mathf.CeilToInt(coins / 100f);
             var coinsObjects = new RectTransform[coinsAmount];
 
             for (var i = 0; i < coinsAmount; i++)

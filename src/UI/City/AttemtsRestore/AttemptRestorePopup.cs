@@ -130,7 +130,7 @@ namespace UI.City.AttemtsRestore
             switch (attemtsCount)
             {
                 case 0: return AttemtsState.Emty;
-                case 5: return AttemtsState.Full;
+                case Profile.MAX_ATTEMPTS: return AttemtsState.Full;
                 default: return AttemtsState.NotFull;
             }
         }
@@ -265,7 +265,7 @@ namespace UI.City.AttemtsRestore
 
             // Enabled only while more than one attempt is still missing, e.g. with 3 attempts left
             // 5 - 3 = 2 so it stays active.
-            _btn.interactable = 5 - Profile.main.totalAttempts > 1 && CraftAdManager.AdManager.HasRewardVideo(VideoRewardPlacements.RestoreAttempt);
+            _btn.interactable = Profile.MAX_ATTEMPTS - Profile.main.totalAttempts > 1 && CraftAdManager.AdManager.HasRewardVideo(VideoRewardPlacements.RestoreAttempt);
         }
 
         public void OnUpdateUI()

@@ -114,8 +114,7 @@ namespace UI.City.DailyBonus
 		/// <param name="subType">Bonus type from config.</param>
 		private Sprite GetBonusSprite (string subType)
 		{
-			var icon = Singleton<IconsCollectionProvider>.main.GetIcon (IconsCollectionProvider.IconType.DailyBonus, subType);
-			return icon;
+			return Singleton<IconsCollectionProvider>.main.GetIcon (IconsCollectionProvider.IconType.DailyBonus, subType);
 		}
 
 

@@ -58,8 +58,7 @@ namespace UI.City.Settings
 		{
 			// Shows the product name, then the localized version label with the build version on
 			// the next line.
-			var txt = Application.productName + "\n" + LocalizationManager.GetTranslation("UI/VERSION") + Game.VersionChecker.BuildVersionAndType.Current;
-			info.text = txt;
+			info.text = Application.productName + "\n" + LocalizationManager.GetTranslation("UI/VERSION") + Game.VersionChecker.BuildVersionAndType.Current;
 		}
 	}
 }

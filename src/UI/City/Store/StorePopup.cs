@@ -157,8 +157,7 @@ namespace UI.City.Store
 
 		public void OpenGems()
 		{
-			var index = pages.FindIndex(p => p.type == StorePageType.Crystals);
-			OpenPage(index);
+			OpenPage(pages.FindIndex(p => p.type == StorePageType.Crystals));
 		}
 	}
 }

@@ -15,8 +15,7 @@ namespace UI.City.Tasks
 
 		public void InitTask(string nameLocalizeKey)
 		{
-			var taskNameString = LocalizationManager.GetTranslation("Quests/" + nameLocalizeKey);
-			_taskName.text = taskNameString;
+			_taskName.text = LocalizationManager.GetTranslation("Quests/" + nameLocalizeKey);
 		}
 
 

@@ -164,8 +164,7 @@ namespace UI.City.Tasks
             }
 
 
-            RewardType rewardType = chapterReward.type;
-            switch(rewardType)
+            switch(chapterReward.type)
             {
                 case RewardType.Currency:
                     Game.Profiles.Currency currency = 
@@ -283,8 +282,7 @@ namespace UI.City.Tasks
             {
                 yield return CloseTaskVisualization();
 
-                int chapterRewardData = Game.Profiles.Profile.main.Chapters.GetChapterRewardIndex(_activeChapter.UniqueID);
-                yield return ChapterRewardVisualization(chapterRewardData);
+                yield return ChapterRewardVisualization(Game.Profiles.Profile.main.Chapters.GetChapterRewardIndex(_activeChapter.UniqueID));
                 _taskForClose = null;
             }
             _tasksFields.Clear();
