@@ -28,7 +28,7 @@ namespace Game.Audio
         [SerializeField]
         public List<KitchenSound> gameSounds = new List<KitchenSound>();
 
-        Dictionary<string, AudioClip> tempDictionary;
+        Dictionary<string, AudioClip> clipsByKey;
 
         /// <summary>
         /// Returns null for an unknown key, because TryGetValue leaves the default in place.
@@ -36,7 +36,7 @@ namespace Game.Audio
         public AudioClip GetClip(string key)
         {
             var data = default(AudioClip);
-            tempDictionary.TryGetValue(key, out data);
+            clipsByKey.TryGetValue(key, out data);
             return data;
         }
 
@@ -47,7 +47,7 @@ namespace Game.Audio
         public void OnAfterDeserialize()
         {
             // ToDictionary throws on a duplicate key, so every key in gameSounds must be unique.
-            tempDictionary = gameSounds.ToDictionary(o => o.key, o => o.clip);
+            clipsByKey = gameSounds.ToDictionary(o => o.key, o => o.clip);
 
         }
     }

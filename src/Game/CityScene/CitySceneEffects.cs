@@ -28,7 +28,7 @@ namespace Game.CityScene
             if (_scaffoldings == null) { return null; }
             // EndsWith means "Big_13x2" also matches a 3x2 request, and the first match in list
             // order wins.
-            return _scaffoldings.Find(sRnr => sRnr.name.EndsWith($"_{xSize}x{ySize}"));
+            return _scaffoldings.Find(scaffolding => scaffolding.name.EndsWith($"_{xSize}x{ySize}"));
         }
 
     }

@@ -62,8 +62,7 @@ namespace Game.CityScene
 
 		private ParallaxLayer SpawnRightDuplicate()
 		{
-			Vector3 cameraPosition = transform.position;
-			Vector3 rightDuplicatePosition = cameraPosition;
+			Vector3 rightDuplicatePosition = transform.position;
 			rightDuplicatePosition.x += spriteRenderer.bounds.size.x;
 			// Copies share the parent, so they move together with the other layers.
 			ParallaxLayer duplicate = Instantiate(this, rightDuplicatePosition, transform.rotation, transform.parent);
@@ -77,8 +76,7 @@ namespace Game.CityScene
 
 		private ParallaxLayer SpawnLeftDuplicate()
 		{
-			Vector3 cameraPosition = transform.position;
-			Vector3 leftDuplicatePosition = cameraPosition;
+			Vector3 leftDuplicatePosition = transform.position;
 			leftDuplicatePosition.x -= spriteRenderer.bounds.size.x;
 			ParallaxLayer duplicate = Instantiate(this, leftDuplicatePosition, transform.rotation, transform.parent);
 			SetLeftDuplicate(duplicate);

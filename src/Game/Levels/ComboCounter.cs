@@ -47,7 +47,7 @@ public class ComboCounter : BaseGameEntity, IPausable, IComboCounter
         CheckRewardCombo();
 
         // Below 3 the return value is -1, meaning no combo yet.
-        int combolevel = currentCountDish >= 3 ? currentCountDish : -1;
+        int combolevel = currentCountDish >= ComboSettings.MIN_COMBO_LEVEL ? currentCountDish : -1;
 
         this.ResetTimer();
         // When the combo reaches 5, the count goes back to 0 and a 0.5 s timer clears the view.
@@ -59,7 +59,7 @@ public class ComboCounter : BaseGameEntity, IPausable, IComboCounter
 
     private void CheckMaxComboLevel(int combolevel)
     {
-        if (combolevel >= 5)
+        if (combolevel >= ComboSettings.MAX_COMBO_LEVEL)
         {
             // The chain timer started by ResetTimer is stopped first, so only the short finishing
             // timer stays active.
@@ -181,7 +181,7 @@ public class ComboSettings
     {
         // Level 3 maps to rewards[0]. Levels above the array length reuse the last entry, so 5
         // with two rewards gives rewards[1]. An empty array throws.
-        int index = comboLevel - 3;
+        int index = comboLevel - MIN_COMBO_LEVEL;
         if (index < 0)
             return 0;
         index = Mathf.Min(index, rewards.Length - 1);

@@ -131,9 +131,9 @@ namespace Game.Levels
 
             // A visitor-count counter uses the MoreVisitors booster data; every other counter type
             // uses MoreTime.
-            var mode = GetBoosterDataForCounter(level.LevelCounter.Type);
+            var boosterData = GetBoosterDataForCounter(level.LevelCounter.Type);
 			
-			var counter = LevelCounter.GetLevelCounter(level.LevelCounter, (int)mode.ParamBooster);
+			var counter = LevelCounter.GetLevelCounter(level.LevelCounter, (int)boosterData.ParamBooster);
 			var metrica = new MetricaLevelData(level, _currentKicthen);
 			var coins = goal.GetMoneyCounter();
 			var analytics = new FBLevelAnalyticsData(_currentKicthen.uniqueID);
@@ -146,7 +146,7 @@ namespace Game.Levels
             ISpawner spawners = CreateSpawners(BuildVisitors(queSettings, visitorSpawnerSettings), visitorSpawnerSettings, level, queSettings, weights);
 
             var levelConditions = GetLevelConditions(level.Conditions);
-			LevelHelpers helper = new LevelHelpers
+			return new LevelHelpers
 			{
                 LevelGoal = goal,
                 Counter = counter,
@@ -158,8 +158,7 @@ namespace Game.Levels
                 SoundEffect = soundEffect,
                 Spawner = spawners,
                 LevelCondition = levelConditions
-			};			
-			return helper;
+			};
 		}
 
         private DBoostersInfo GetBoosterDataForCounter(CounterType levelCounterType)
@@ -188,10 +187,10 @@ namespace Game.Levels
             return visitorBuilder.Build(waitingTime, tip);
         }
 
-        private ComboCounter BuildComboCounter(DKitchenJson kitchenId, MetricaComboData metricaComboData)
+        private ComboCounter BuildComboCounter(DKitchenJson kitchenData, MetricaComboData metricaComboData)
         {
             ComboCounter combo = gameObject.AddComponent<ComboCounter>();
-            combo.Init(kitchenId.Combo, this.hud, metricaComboData);
+            combo.Init(kitchenData.Combo, this.hud, metricaComboData);
             return combo;
         }
 

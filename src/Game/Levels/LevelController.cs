@@ -97,7 +97,7 @@ namespace Game.Levels
         /// FailsToUseAnotherConfig, the low skill data for the same id is loaded instead. A value
         /// of 0 turns the swap off.
         /// </summary>
-        internal void InitLevel(ILevelCreatorObjects p)
+        internal void InitLevel(ILevelCreatorObjects levelCreator)
         {
             level = DataManager.Data.ById<DLevelData>(Profile.main.CurrentLevelInfo.CurrentLevelId);
             bool hasLowSkillConfig = level.FailsToUseAnotherConfig != 0;
@@ -115,13 +115,13 @@ namespace Game.Levels
             }
             // The later steps read fields assigned here, so objects must be built before
             // analytics, subscriptions and the level start.
-            CreateLevelObjects(p.BuildKicthenObjects(level, lowSkillAchived));
+            CreateLevelObjects(levelCreator.BuildKicthenObjects(level, lowSkillAchived));
             SetLevelAnalytics();
             SubscribeToLevelEvents();
             StartLevel();
             ActivityHandler.Prepare();
             CraftLog.LogToFile("VisitorMove", "--------------Level " + Profile.main.CurrentLevelInfo.CurrentLevelId + "--------------");
-            p.Done();
+            levelCreator.Done();
         }
 
         private void CreateLevelObjects(ILevelObjects levelCreatorObjects)
@@ -667,8 +667,7 @@ namespace Game.Levels
             {
                 if (Profile.main.GetTotalBoostersOf(b) == 0)
                 {
-                    IBoosterDialogBehaviour buyStarterController = new BuyStarterBoosterController(b, metricaLevelData, () => levelView.ShowPause(this));
-                    ShowBoosterPopup(buyStarterController);
+                    ShowBoosterPopup(new BuyStarterBoosterController(b, metricaLevelData, () => levelView.ShowPause(this)));
                     levelView.ClosePause();
                     return;
                 }

@@ -61,8 +61,7 @@ namespace Game.Profiles
         /// </summary>
         static AnalyticsData()
         {
-            var so = new ObjectFileReader<AnalyticsData>();
-            main = so.ReadData();
+            main = new ObjectFileReader<AnalyticsData>().ReadData();
             var _ = SecureTimeManager.main; //to init
         }
 
@@ -150,10 +149,10 @@ namespace Game.Profiles
             SerializationInfo info,
             StreamingContext context)
         {
-            var list = info.GetEnumerator();
-            while (list.MoveNext())
+            var enumerator = info.GetEnumerator();
+            while (enumerator.MoveNext())
             {
-                switch (list.Current.Name)
+                switch (enumerator.Current.Name)
                 {
                     case "burger.v1.01":
                         numberOfTries = info.GetInt32("burger.v1.01");

@@ -36,8 +36,7 @@ namespace Game.Profiles
             // the current chapter.
             if (string.IsNullOrEmpty(CurrentChapterID))
             {
-                var badge = storage.First<DChapters>();
-                progressData.CurrentChapterID = badge.UniqueID;
+                progressData.CurrentChapterID = storage.First<DChapters>().UniqueID;
                 if (!progressData.chapters.Any(o => o.ChapterId == CurrentChapterID))
                 {
                     UpdateChapterProgress(new ChapterProgress(), CurrentChapterID);
@@ -134,13 +133,13 @@ namespace Game.Profiles
            
         }
 
-        private void CheckChapterDone(int chapterCurrentTaskNumber, DChapters byId)
+        private void CheckChapterDone(int chapterCurrentTaskNumber, DChapters chapterConfig)
         {
-            if (chapterCurrentTaskNumber == byId.TasksCount)
+            if (chapterCurrentTaskNumber == chapterConfig.TasksCount)
             {
                 // Chapter ids are expected as "prefix_number"; "ch_3" moves on to "ch_4". An id
                 // without an underscore or numeric suffix throws here.
-                var startData = byId.UniqueID.Split('_');
+                var startData = chapterConfig.UniqueID.Split('_');
                 var value = int.Parse(startData[1]) + 1;
                 progressData.CurrentChapterID = string.Concat(startData[0], "_", value);
                 // Adds a fresh entry for the new chapter so later lookups find it.

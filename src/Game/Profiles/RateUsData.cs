@@ -73,7 +73,7 @@ namespace Game.Profiles
     public void Reset()
     {
       _isSet = false;
-      _levelsToShowLeft = 5;
+      _levelsToShowLeft = FIRTS_SHOW;
       _isFirstShown = false;
       SetDirty();
     }

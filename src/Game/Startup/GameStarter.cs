@@ -83,7 +83,7 @@ namespace Game.Startup
                 return;
             }
 
-            _senderAnalytic = (LoadingAnalyticsSender) MetricaAnalyticsManager.main.loadingAnalyticsSender;
+            _senderAnalytic = MetricaAnalyticsManager.main.loadingAnalyticsSender;
             LoadGameConfig();
             if (!Profile.main.AplyGDPR)
                 Instantiate(_gdpr_prefab_window, _parentCanvas.transform).UserAplyFGPREvent += Profile.main.UserApplyGDPR;

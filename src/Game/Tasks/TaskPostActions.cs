@@ -26,35 +26,35 @@ namespace Game.Tasks {
     /// Order: name input, customization, end dialog, then completion and what follows; completion
     /// must come before the chapter checks that read updated progress.
     /// </summary>
-    public void DoQueuePostAction(ITask ft) {
+    public void DoQueuePostAction(ITask finishedTask) {
       _quePostAction.Clear();
 
-      if (ft.InputName != InputName.None) {
-        _quePostAction.Enqueue(new InputPostAction(ft.InputName));
+      if (finishedTask.InputName != InputName.None) {
+        _quePostAction.Enqueue(new InputPostAction(finishedTask.InputName));
       }
 
-      if (ft.CustomizeID != null && ft.CustomizeID.Count > 0) {
-        _quePostAction.Enqueue(new ShowCustomizePostAction(ft.CustomizeID, Singleton<CustomizationController>.main));
+      if (finishedTask.CustomizeID != null && finishedTask.CustomizeID.Count > 0) {
+        _quePostAction.Enqueue(new ShowCustomizePostAction(finishedTask.CustomizeID, Singleton<CustomizationController>.main));
       }
-      _quePostAction.Enqueue(new ShowDialogPostAction(ft.EndDialogID));
+      _quePostAction.Enqueue(new ShowDialogPostAction(finishedTask.EndDialogID));
       DChapters chapter = DataManager.Data.ById<DChapters>(Profile.main.Chapters.CurrentChapterID);
-      int task = Profile.main.Chapters.GetChapterProgress(chapter.UniqueID);
+      int taskNumber = Profile.main.Chapters.GetChapterProgress(chapter.UniqueID);
       // Progress counted as if this task were already done. Example: 2 done, so 3 is compared
       // against the reward marks.
-      task++;
+      taskNumber++;
       // Hitting either reward mark or the chapter's last task adds the wait for the chapter reward
       // popup between two openings of the quest book.
-      if (task == chapter.RewardOneTask || task == chapter.RewardTwoTask || task == chapter.TasksCount) {
-        _quePostAction.Enqueue(new FullCompletePostAction(_tk, ft));
-        _quePostAction.Enqueue(new ShowDialogPostAction(ft.NextDialogId));
+      if (taskNumber == chapter.RewardOneTask || taskNumber == chapter.RewardTwoTask || taskNumber == chapter.TasksCount) {
+        _quePostAction.Enqueue(new FullCompletePostAction(_tk, finishedTask));
+        _quePostAction.Enqueue(new ShowDialogPostAction(finishedTask.NextDialogId));
         _quePostAction.Enqueue(new OpenQuestBookPostAction());
         _quePostAction.Enqueue(new WaitClosedChapterRewardPostAction());
         // The chapter is updated only on the second opening, and only when this was the chapter's
         // last task.
-        _quePostAction.Enqueue(new OpenQuestBookPostAction(task == chapter.TasksCount));
+        _quePostAction.Enqueue(new OpenQuestBookPostAction(taskNumber == chapter.TasksCount));
       } else {
-        _quePostAction.Enqueue(new FullCompletePostAction(_tk, ft));
-        _quePostAction.Enqueue(new ShowDialogPostAction(ft.NextDialogId));
+        _quePostAction.Enqueue(new FullCompletePostAction(_tk, finishedTask));
+        _quePostAction.Enqueue(new ShowDialogPostAction(finishedTask.NextDialogId));
         _quePostAction.Enqueue(new OpenQuestBookIfCanCompleteTaskPostAction());
       }
 

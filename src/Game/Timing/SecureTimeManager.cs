@@ -95,10 +95,10 @@ namespace Game.Timing {
        
         void SyncWithNtpTime(string ntpDateTime)
         {
-            DateTime currentNtpTime = DateTime.Now.ToUniversalTime();
-            DateTime currentLocalTime = DateTime.Parse(ntpDateTime).ToUniversalTime();
+            DateTime currentLocalTime = DateTime.Now.ToUniversalTime();
+            DateTime currentNtpTime = DateTime.Parse(ntpDateTime).ToUniversalTime();
 
-            TimeSpan delta = currentNtpTime - currentLocalTime;
+            TimeSpan delta = currentLocalTime - currentNtpTime;
 
             ntpTimeAtLaunch = (long)delta.TotalMilliseconds;
 

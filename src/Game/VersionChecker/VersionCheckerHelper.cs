@@ -72,13 +72,13 @@ namespace Game.VersionChecker
 
 		public static IEnumerator CheckNewVersion()
 		{
-			using (var dateRequest = GetVersionRequest())
+			using (var versionRequest = GetVersionRequest())
 			{
-				yield return dateRequest.SendWebRequest();
+				yield return versionRequest.SendWebRequest();
 
-				if (string.IsNullOrEmpty(dateRequest.error))
+				if (string.IsNullOrEmpty(versionRequest.error))
 				{
-					string responseText = dateRequest.GetVersionString();
+					string responseText = versionRequest.GetVersionString();
 					if (responseText != null && responseText != VersionRequest.ERROR_PARSE_TEXT)
 					{
 						OnGetVersion(ParseToVersion(responseText));

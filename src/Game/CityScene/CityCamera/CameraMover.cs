@@ -104,8 +104,7 @@ namespace Game.CityScene.CityCamera
             // Example: size 10 on a 1000 px screen gives 0.02 units per pixel. The delta is
             // subtracted, so the map follows the finger.
             var move = CameraPosition - _cityCamera.transform.TransformDirection(touchDeltaPosition * _cityCamera.orthographicSize / _cityCamera.pixelHeight * 2);
-            var fixPos = FixPositionInBounds(move);
-            _cityCamera.transform.position = fixPos;
+            _cityCamera.transform.position = FixPositionInBounds(move);
         }
 
         public void MoveToPosition(Vector2 touchPosition)

@@ -45,8 +45,8 @@ namespace Game.CityScene.CityCamera
             {
                 if (_cityCamera.orthographicSize < _zoomBounds.x || _cityCamera.orthographicSize > _zoomBounds.y)
                 {
-                    var dotspeed = Mathf.Clamp(_cityCamera.orthographicSize, _zoomBounds.x, _zoomBounds.y);
-                    _zoomTweener = _cityCamera.DOOrthoSize(dotspeed, _zoomingTime).OnComplete(correctionPos);
+                    var clampedSize = Mathf.Clamp(_cityCamera.orthographicSize, _zoomBounds.x, _zoomBounds.y);
+                    _zoomTweener = _cityCamera.DOOrthoSize(clampedSize, _zoomingTime).OnComplete(correctionPos);
                 }
             }).OnUpdate(correctionPos);
         }

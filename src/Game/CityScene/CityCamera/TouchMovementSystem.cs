@@ -57,7 +57,7 @@ namespace Game.CityScene.CityCamera
   
         private void HandleZoom()
         {
-            Vector2[] touchPhase = 
+            Vector2[] touchPositions = 
                 new Vector2[] { Input.GetTouch(0).position, Input.GetTouch(1).position };
 
             Touch first = Input.GetTouch(0);
@@ -77,7 +77,7 @@ namespace Game.CityScene.CityCamera
 
             if (IsZoomRegistrated(first, second))
             {
-                float currentDistance = Vector2.Distance(touchPhase[0], touchPhase[1]);
+                float currentDistance = Vector2.Distance(touchPositions[0], touchPositions[1]);
                 float lastDistance = Vector2.Distance(lastZoomPositions[0], lastZoomPositions[1]);
 
                 // Spreading the fingers gives a positive delta, which shrinks the orthographic
@@ -86,7 +86,7 @@ namespace Game.CityScene.CityCamera
                 
                 cameraZoomer.Zoom(delta);
 
-                lastZoomPositions = touchPhase;
+                lastZoomPositions = touchPositions;
             }     
         }
 
@@ -95,12 +95,12 @@ namespace Game.CityScene.CityCamera
         {
 
 
-            var id = lastZoomFingerIds.Contains(touchOne.fingerId) && lastZoomFingerIds.Contains(touchTwo.fingerId);
+            var sameFingers = lastZoomFingerIds.Contains(touchOne.fingerId) && lastZoomFingerIds.Contains(touchTwo.fingerId);
             // At least one finger must move and neither may be in Began or Ended.
             var moving = (touchOne.phase == TouchPhase.Moved && touchTwo.phase == TouchPhase.Moved)
                 || (touchOne.phase == TouchPhase.Stationary && touchTwo.phase == TouchPhase.Moved)
                 || (touchOne.phase == TouchPhase.Moved && touchTwo.phase == TouchPhase.Stationary);
-            return id && moving;
+            return sameFingers && moving;
         }
     }
 }

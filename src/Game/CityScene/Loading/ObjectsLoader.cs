@@ -235,10 +235,8 @@ namespace Game.CityScene.Loading
             var rightUpCorner = _cityCamera.MainGameCamera.ScreenToWorldPoint(rightUpCornerVector);
             var loadingAreaCounter = new LoadingAreaCounter(leftDownCorner, rightUpCorner,
                 movingVector * loadingBoards);
-            var loadingArea =
-                new LoadingArea(loadingAreaCounter.CountMainRect(), loadingAreaCounter.CountDownTriangle(),
+            return new LoadingArea(loadingAreaCounter.CountMainRect(), loadingAreaCounter.CountDownTriangle(),
                     loadingAreaCounter.CountUpTriangle());
-            return loadingArea;
         }
 
         private void UpdateExistedObject(ParsedObject parsedObject, LoadingArea loadingArea)

@@ -117,9 +117,9 @@ namespace Game.Levels.Building
             }
         }
 
-        private void SpawnOldUtensil(IEnumerable<Utensil> oldNew, List<Upgrade> upgrades, string id)
+        private void SpawnOldUtensil(IEnumerable<Utensil> old, List<Upgrade> upgrades, string id)
         {
-            foreach (var utensil in oldNew)
+            foreach (var utensil in old)
             {
                 // Old utensils are only shown for their replacement animation and get no upgrades
                 // applied.
@@ -177,10 +177,10 @@ namespace Game.Levels.Building
             // transform itself.
             foreach (Transform child in transform)
             {
-                var hasChildren = child.GetComponent<Utensil>();
-                if (hasChildren != null)
+                var childUtensil = child.GetComponent<Utensil>();
+                if (childUtensil != null)
                 {
-                    utensilsInChildren.Add(hasChildren);
+                    utensilsInChildren.Add(childUtensil);
                 }
 
                 utensilsInChildren.AddRange(GetUtensilsInChildren(child));

@@ -37,15 +37,13 @@ namespace Game.Levels.Building
             var spawnPointSelector = CreateSpawnPointSelector(spawnPointsSet, queue.Places);
 
             VisitorSpawner.Builder spawnerBuilder = new VisitorSpawner.Builder();
-            var spawner = spawnerBuilder
+            return spawnerBuilder
                 .With(enterSelector)
-                .With((IKitchenHall)kitchenHall)
+                .With(kitchenHall)
                 .With(spawnLaw)
-                .With((IVisitorsBuffer)visitorsBuffer)
+                .With(visitorsBuffer)
                 .With(spawnPointSelector)
                 .Build();
-
-            return spawner;
         }
 
         private ISpawnPointSelector CreateSpawnPointSelector(ISpawnPointsSet pointsSet, int[] spawnPlaces)
@@ -82,9 +80,9 @@ namespace Game.Levels.Building
             int totalVisitorsInWaves = 0;
 
             // The first wave starts at once and counts towards the total.
-            var firstqv = new VisitorsWaveSettings(queue.WaveSettings, new ImmediateStartWavePolicy());
-            waveSettingsRepo.Add(firstqv);
-            totalVisitorsInWaves += firstqv.queueSettings.TotalVisitors;
+            var firstWave = new VisitorsWaveSettings(queue.WaveSettings, new ImmediateStartWavePolicy());
+            waveSettingsRepo.Add(firstWave);
+            totalVisitorsInWaves += firstWave.queueSettings.TotalVisitors;
 
             // Visitor-counted levels get exactly one extra immediate wave.
             if (counterLevel.Type == CounterType.Visitors)
@@ -97,15 +95,12 @@ namespace Game.Levels.Building
                 // spawning effectively keeps going.
                 for (int i = 0; i < 100; i++)
                 {
-                    var secondqSetting = new WaveSettings(queue.WaveSettings);
-                    waveSettingsRepo.Add(new VisitorsWaveSettings(secondqSetting, new EmptyKitchenStartWavePolicy(spawnedVisitorsSet)));
+                    waveSettingsRepo.Add(new VisitorsWaveSettings(new WaveSettings(queue.WaveSettings), new EmptyKitchenStartWavePolicy(spawnedVisitorsSet)));
                 }
             }
 
             var runner = new Runner();
-            var spawnLaw = new SpawnLaw(waveSettingsRepo, runner);
-
-            return spawnLaw;
+            return new SpawnLaw(waveSettingsRepo, runner);
         }
 
         private void CheckWaveSettings(int totalVisitorsInWaves, LevelParam<CounterType> counterData)

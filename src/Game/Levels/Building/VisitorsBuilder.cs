@@ -44,12 +44,12 @@ namespace Game.Levels.Building
             visitor.gameObject.SetActive(false);
 
             // Bottom-left and bottom-right viewport corners; only their x is used.
-            var centerWorldSpace = camera.ViewportToWorldPoint(new Vector2(0, 0));
-            var worldSpaceCenterRight = camera.ViewportToWorldPoint(new Vector2(1, 0));
+            var bottomLeft = camera.ViewportToWorldPoint(new Vector2(0, 0));
+            var bottomRight = camera.ViewportToWorldPoint(new Vector2(1, 0));
 
             // Exits lie half a visitor width past each screen edge, so visitors leave fully off
             // screen.
-            visitor.SetExitPositions(worldSpaceCenterRight.x + visitor.width * 0.5f, centerWorldSpace.x - visitor.width * 0.5f);
+            visitor.SetExitPositions(bottomRight.x + visitor.width * 0.5f, bottomLeft.x - visitor.width * 0.5f);
             visitor.waitForOrderCooldown = waitTime;
             visitor.tipAmount = tip;
 

@@ -32,8 +32,7 @@ namespace Game.Tutorial.Actions
         protected override void PlayAction(TutorialBlock tutorialBlock)
         {
             // The created object is destroyed by its own coroutine when it finishes.
-            GameObject co = new GameObject();
-            co.AddComponent<ForceSpawnVisitorCoroutineObject>().PlayAction(tutorialBlock);
+            new GameObject().AddComponent<ForceSpawnVisitorCoroutineObject>().PlayAction(tutorialBlock);
         }
     }
 }

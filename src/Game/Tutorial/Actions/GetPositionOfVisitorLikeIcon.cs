@@ -25,7 +25,7 @@ namespace Game.Tutorial.Actions
 
         private TutorialPopup FindTutorialPopup()
         {
-            return (PopupController.main as PopupController).GetComponentInChildren<TutorialPopup>(true);
+            return PopupController.main.GetComponentInChildren<TutorialPopup>(true);
         }
     }
 }

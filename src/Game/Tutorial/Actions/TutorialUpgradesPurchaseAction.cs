@@ -13,7 +13,7 @@ namespace Game.Tutorial.Actions
         /// </summary>
         protected UpgradeField[] GetUpgradesField()
         {
-            return (PopupController.main as PopupController).GetComponentInChildren<QuestBookPopup>(true)
+            return PopupController.main.GetComponentInChildren<QuestBookPopup>(true)
                 .GetComponentsInChildren<UpgradeField>(true);
         }
 
