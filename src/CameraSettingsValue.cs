@@ -51,7 +51,7 @@ public class CameraSettingsValue : MonoBehaviour
 
     }
 
-    private void ChangeCurrentField(string arg0)
+    private void ChangeCurrentField(string text)
     {
         // SetValue sets kostul, so the change event raised by updating the other control is
         // skipped once. This stops the field and the slider from echoing each other.
@@ -63,7 +63,7 @@ public class CameraSettingsValue : MonoBehaviour
 
         float value = 0;
         // Unparsable text leaves both the field and the slider unchanged.
-        if (float.TryParse(arg0, out value))
+        if (float.TryParse(text, out value))
         {
             SetValue(value);
             _slider.value = value;
@@ -71,7 +71,7 @@ public class CameraSettingsValue : MonoBehaviour
         }
     }
 
-    private void ChangeCurrentField(float arg0)
+    private void ChangeCurrentField(float value)
     {
         if (kostul)
         {
@@ -79,8 +79,8 @@ public class CameraSettingsValue : MonoBehaviour
             return;
         }
 
-        SetValue(arg0);
-        _currentField.text = arg0.ToString();
+        SetValue(value);
+        _currentField.text = value.ToString();
     }
 
     bool kostul = false;

@@ -67,7 +67,7 @@ namespace Core
         {
             MessengerInternal.OnBroadcasting(eventType, mode);
             Delegate[] invocationList = MessengerInternal.GetInvocationList<Func<TReturn>>(eventType, mode);
-            IEnumerable<TReturn> returnvalues = invocationList.Select(del => ((Func<TReturn>) del)()).Cast<TReturn>();
+            IEnumerable<TReturn> returnvalues = invocationList.Select(del => ((Func<TReturn>) del)());
             foreach (TReturn broadcast in returnvalues)
             {
                 returnCall(broadcast);
@@ -122,8 +122,7 @@ namespace Core
         {
             MessengerInternal.OnBroadcasting(eventType, mode);
             Delegate[] invocationList = MessengerInternal.GetInvocationList<Func<T, TReturn>>(eventType, mode);
-            IEnumerable<TReturn> returnValues = invocationList.Select(del => ((Func<T, TReturn>) del)(arg1))
-                .Cast<TReturn>();
+            IEnumerable<TReturn> returnValues = invocationList.Select(del => ((Func<T, TReturn>) del)(arg1));
             foreach (TReturn broadcast in returnValues)
             {
                 returnCall(broadcast);
@@ -178,8 +177,7 @@ namespace Core
         {
             MessengerInternal.OnBroadcasting(eventType, mode);
             Delegate[] invocationList = MessengerInternal.GetInvocationList<Func<T1, T2, TReturn>>(eventType, mode);
-            IEnumerable<TReturn> returnValues = invocationList.Select(del => ((Func<T1, T2, TReturn>) del)(arg1, arg2))
-                .Cast<TReturn>();
+            IEnumerable<TReturn> returnValues = invocationList.Select(del => ((Func<T1, T2, TReturn>) del)(arg1, arg2));
             foreach (TReturn broadcast in returnValues)
             {
                 returnCall(broadcast);
@@ -235,8 +233,7 @@ namespace Core
             MessengerInternal.OnBroadcasting(eventType, mode);
             Delegate[] invocationList = MessengerInternal.GetInvocationList<Func<T1, T2, T3, TReturn>>(eventType, mode);
             IEnumerable<TReturn> returnValues = invocationList
-                .Select(del => ((Func<T1, T2, T3, TReturn>) del)(arg1, arg2, arg3))
-                .Cast<TReturn>();
+                .Select(del => ((Func<T1, T2, T3, TReturn>) del)(arg1, arg2, arg3));
             foreach (TReturn broadcast in returnValues)
             {
                 returnCall(broadcast);

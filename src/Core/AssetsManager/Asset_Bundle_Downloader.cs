@@ -225,24 +225,24 @@ namespace Core.AssetsManager
 
         public bool CheckInternetConnection(bool showErrorPopup = true)
         {
-            var noInternetConnection = false;
+            var hasInternetConnection = false;
             switch (Application.internetReachability)
             {
                 case NetworkReachability.ReachableViaLocalAreaNetwork:
                 case NetworkReachability.ReachableViaCarrierDataNetwork:
-                    noInternetConnection = true;
+                    hasInternetConnection = true;
                     break;
                 default:
-                    noInternetConnection = false;
+                    hasInternetConnection = false;
                     break;
             }
 
-            if (showErrorPopup && !noInternetConnection)
+            if (showErrorPopup && !hasInternetConnection)
             {
                 InternetIsNotAvailable();
             }
 
-            return noInternetConnection;
+            return hasInternetConnection;
         }
         private void InternetIsNotAvailable()
         {
@@ -353,8 +353,7 @@ namespace Core.AssetsManager
                 yield return null;
             }
             
-            var c = new CachedAssetBundle(data.AssetName, Hash128.Parse(data.SHA1));
-            using (var www = UnityWebRequestAssetBundle.GetAssetBundle(url, c, 0))
+            using (var www = UnityWebRequestAssetBundle.GetAssetBundle(url, new CachedAssetBundle(data.AssetName, Hash128.Parse(data.SHA1)), 0))
             {
                 www.SetRequestHeader("If-None-Match", "0");
 

@@ -227,18 +227,18 @@ namespace Scripts.CraftIronSource
             KitchenSoundController.main.UnPauseWhileReward();
             // Clearing the field before scheduling means the callback fires at most once, even if
             // both the rewarded and failed events arrive.
-            var temp = afterShowRewardPlacementVideo;
+            var callback = afterShowRewardPlacementVideo;
             afterShowRewardPlacementVideo = null;
-            if (temp != null)
-                corotineObject.StartCoroutine(CallBackWait(temp, result));            
+            if (callback != null)
+                corotineObject.StartCoroutine(CallBackWait(callback, result));            
         }
 
-        private IEnumerator CallBackWait(Action<RewardVideoResult> temp, RewardVideoResult result)
+        private IEnumerator CallBackWait(Action<RewardVideoResult> callback, RewardVideoResult result)
         {
             // The callback runs one second after the SDK event, on the host MonoBehaviour. It does
             // not run if the host's GameObject is disabled or destroyed first.
             yield return new WaitForSeconds(1f);
-            temp.Invoke(result);
+            callback.Invoke(result);
         }
     }
 }

@@ -59,8 +59,7 @@ namespace Core.Analytics.Metrica
             {
                 if (waitObject == null)
                 {
-                    GameObject waitObj = new GameObject();
-                    waitObject = waitObj.AddComponent<MetricaWaitObject>();
+                    waitObject = new GameObject().AddComponent<MetricaWaitObject>();
                     waitObject.StartWait(() => { return AnalyticsData.main.isLoadingInited; });
                 }
                 return waitObject;

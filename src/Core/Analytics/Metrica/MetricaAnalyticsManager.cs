@@ -31,8 +31,7 @@ namespace Core.Analytics.Metrica
             {
                 if (waitObject == null)
                 {
-                    GameObject waitObj = new GameObject();
-                    waitObject = waitObj.AddComponent<MetricaWaitObject>();
+                    waitObject = new GameObject().AddComponent<MetricaWaitObject>();
                     waitObject.StartWait(() => { return IsActivated; });
                 }
                 return waitObject;
@@ -399,9 +398,9 @@ namespace Core.Analytics.Metrica
         /// Pads left with zeros up to symbolsCount; a longer number turns into all nines, so 123
         /// with width 2 becomes "99".
         /// </summary>
-        private string AddNullsBeforeNumber(int a, int symbolsCount)
+        private string AddNullsBeforeNumber(int number, int symbolsCount)
         {
-            StringBuilder sb = new StringBuilder(a.ToString());
+            StringBuilder sb = new StringBuilder(number.ToString());
             if (sb.Length > symbolsCount)
             {
                 sb = new StringBuilder();

@@ -75,10 +75,10 @@ namespace Core.Analytics.Metrica
         {
             openedScreens.Add(screen);
             openedScreens = openedScreens.OrderBy(s => s.GetSiblingIndex()).ToList();
-            int l = openedScreens.Count - 1;
-            if (screen == openedScreens[l])
+            int lastIndex = openedScreens.Count - 1;
+            if (screen == openedScreens[lastIndex])
             {
-                SendEvent(l == 0 ? UIEvent.noneScreen : openedScreens[l - 1].name);
+                SendEvent(lastIndex == 0 ? UIEvent.noneScreen : openedScreens[lastIndex - 1].name);
             }
         }
 
@@ -88,10 +88,10 @@ namespace Core.Analytics.Metrica
         /// </summary>
         public void CloseScreen(Transform screen)
         {
-            int i = openedScreens.IndexOf(screen);
-            int l = openedScreens.Count - 1;
+            int index = openedScreens.IndexOf(screen);
+            int lastIndex = openedScreens.Count - 1;
             openedScreens.Remove(screen);
-            if (i == l && openedScreens.Count > 0)
+            if (index == lastIndex && openedScreens.Count > 0)
             {
                 SendEvent(screen.name);
             }

@@ -43,9 +43,7 @@ namespace Tests.Playmode.Game.Kitchen.Visitors.Animations
             // The "go" animation in this skeleton lasts 2 seconds, and every timing below assumes
             // that length.
             var skeletonData = bundle.LoadAsset<SkeletonDataAsset>("boy_SkeletonData");
-            var skeletonAnimation = SkeletonRenderer.AddSpineComponent<SkeletonAnimation>(gameObject, skeletonData);
-
-            return skeletonAnimation;
+            return SkeletonRenderer.AddSpineComponent<SkeletonAnimation>(gameObject, skeletonData);
         }
         
         [Test]
