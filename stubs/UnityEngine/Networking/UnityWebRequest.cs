@@ -341,8 +341,7 @@ namespace UnityEngine.Networking
             resultNetworkError = networkError;
             resultHeaders = headers;
             done = true;
-            var finished = operation;
-            PlayerLoop.Post(finished.SetDone);
+            PlayerLoop.Post(operation.SetDone);
         }
 
         private static bool IsRedirect(HttpStatusCode status)
