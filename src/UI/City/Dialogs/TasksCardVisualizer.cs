@@ -125,13 +125,6 @@ namespace UI.City.Dialogs
                 _inScreenCards.Push(above.Pop());
         }
 
-        private void WhenApearCardFinish()
-        {
-            if (_inScreenCards.Count == 0)
-                return;
-            _outScreenCards.Enqueue(_inScreenCards.Pop());
-        }
-        
         public IEnumerator ShowCards(Queue<IReplicaAction> skipReplics, Action callback)
         {
             // The callback still runs once when there is nothing to show.
