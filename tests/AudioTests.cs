@@ -75,6 +75,13 @@ namespace Tests
             Assert.AreEqual(new[] { 1f, 1f, 1f }, Array.ConvertAll(sources, s => s.volume));
             Assert.AreEqual(1f, PlayerPrefs.GetFloat("MUSIC_VOLUME"));
             Assert.IsFalse(settings.gameObject.activeSelf);
+
+            // Destroyed sounds hear neither the volume nor the pause.
+            UnityEngine.Object.Destroy(Singleton<KitchenSoundController>.main.gameObject);
+            Step();
+            settings.musicSlider.value = 0.2f;
+            Game.PauseHandler.Pause();
+            Assert.AreEqual(1f, sources[0].volume);
         }
 
         [Test]

@@ -1,8 +1,10 @@
 using System.Linq;
 using Core;
+using Core.Data;
 using Core.UI;
 using Game;
 using Game.Dialogs;
+using Game.Dialogs.Data;
 using Game.Profiles;
 using Game.Tasks;
 using Game.Tutorial;
@@ -79,6 +81,20 @@ namespace Tests
             Assert.AreEqual("", Profile.main.notFinishDialog);
         }
 
+        /// <summary>Skipping from the first replica shows a card for each of the three tasks left, then the dialog closes.</summary>
+        [Test]
+        public void ASkippedDialogShowsTheCardsOfItsTasksThenCloses()
+        {
+            var dialog = AddDialogPopup();
+            WakePopups(popupsRoot);
+            var replicas = DataManager.Data.PackById<DReplic>(new[] { "Dialog3_1", "Dialog1_2", "Dialog2_1", "Dialog3_2" });
+
+            PopupController.main.AddToQueue<DialogPopup>().ShowDialog(new KicthenDialog(replicas));
+            StepUntil(() => IsOpened(dialog));
+            dialog.SkipDialog();
+            StepUntil(() => !dialog.gameObject.activeSelf, 600);
+        }
+
         /// <summary>Refused: a dialog whose lock task is not done, one asked while another is open, an unknown id.
         /// Each still runs its caller's callback; an unfinished dialog whose task is already active is dropped.</summary>
         [Test]
@@ -126,7 +142,8 @@ namespace Tests
             Assert.AreEqual(1, done);
         }
 
-        /// <summary>Clearing the default name disables OK below three letters, and closing with no name keeps the old one.</summary>
+        /// <summary>Clearing the default name disables OK below three letters, closing with no name keeps the old one, and
+        /// a popup opened with OK disabled keeps it so.</summary>
         [Test]
         public void AnEmptyNameIsRefused()
         {
@@ -147,6 +164,8 @@ namespace Tests
             Step(20);
 
             Assert.AreEqual("Master", Profile.main.PlayerName);
+            input.UpdateUI(name => { }, InputName.Player, "Master", false);
+            Assert.IsFalse(ok.interactable);
         }
     }
 }

@@ -39,7 +39,8 @@ namespace Tests
             Assert.IsTrue(slots[0].HasReadyProduct);
         }
 
-        /// <summary>The juicer pours a glass in 3 s by itself; a tap serves it to the visitor who ordered juice.</summary>
+        /// <summary>The juicer pours a glass in 3 s by itself; a tap serves it to the visitor who ordered juice; once destroyed
+        /// it is out of the pause.</summary>
         [Test]
         public void TheJuicerPoursByItselfAndATapServesTheVisitorWhoOrderedJuice()
         {
@@ -61,6 +62,12 @@ namespace Tests
 
             Assert.AreEqual(4, juicer.productPrice, "the juices row's price");
             Assert.IsTrue(slot.isEmpty, "pouring the next glass");
+
+            // A destroyed juicer's glass no longer hears the pause.
+            Object.Destroy(juicer.gameObject);
+            Step();
+            PauseHandler.Pause();
+            Assert.IsFalse(slot.isPaused);
         }
 
         /// <summary>Level 2 turns to its low-skill rows (4 dishes; visitors wait 25 s, not 20) at its second fail.</summary>

@@ -107,6 +107,18 @@ namespace Tests
             Assert.AreEqual(3, Profile.main.totalAttempts);
         }
 
+        /// <summary>With every life there, a saved countdown longer than the cooldown is dropped at the start.</summary>
+        [Test]
+        public void WithEveryLifeThereALongerSavedCountdownIsDropped()
+        {
+            InGameTimers.main.CreateTimer("attempt_timer", 3600);
+            state = MakeGameState();
+
+            Assert.IsNotNull(state.AttemptsController);
+            Assert.AreEqual(5, Profile.main.totalAttempts);
+            Assert.IsNull(InGameTimers.main.GetTimer("attempt_timer"));
+        }
+
         [Test]
         public void LivesAreBoughtForGemsAndAShortfallOpensTheQuickGemOffer()
         {

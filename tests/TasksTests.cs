@@ -141,6 +141,7 @@ namespace Tests
             Set(cards, "_cards", new[]
             {
                 Ui<TaskIntroduceCard>(cards.transform, "_taskName", Ui<TextMeshProUGUI>(t)),
+                Ui<TaskIntroduceCard>(cards.transform, "_taskName", Ui<TextMeshProUGUI>(t)),
                 Ui<TaskIntroduceCard>(cards.transform, "_taskName", Ui<TextMeshProUGUI>(t))
             });
             var actors = With(new ActorDialogManager(), "_leftActorImages", new[] { Ui<Image>(t), Ui<Image>(t) },

@@ -26,9 +26,11 @@ namespace Game.Attempts
             if (restoringTimer != null)
             {               
                 // Runs before CheckElapsedCount, so a saved timer longer than the current cooldown
-                // is replaced by a full cooldown before any elapsed time is counted.
+                // is replaced by a full cooldown, or by none while attempts are full, before any
+                // elapsed time is counted.
                 CheckMaxTimeWait();
-                CheckElapsedCount();
+                if (restoringTimer != null)
+                    CheckElapsedCount();
             }
         }
 

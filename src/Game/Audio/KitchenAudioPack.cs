@@ -102,13 +102,11 @@ namespace Game.Audio
             pausebaleSfxSource = (audioSources.Length > 2) ? audioSources[2] : gameObject.AddComponent<AudioSource>();
         }
 
-        /// <summary>
-        /// Only the effect registration is removed here; the music and pause registrations from
-        /// Awake stay.
-        /// </summary>
         protected override void OnDestroy()
         {
             SoundVolumeController.RemoveSFX(this);
+            SoundVolumeController.RemoveMusic(this);
+            PauseHandler.UnregisterPausable(this);
             base.OnDestroy();
         }
 

@@ -89,10 +89,10 @@ namespace UI.City
         public void UpdateUI(Action<string> onInputClosed, InputName type, string defaultName, bool enableBtn = true)
         {
             typeName = type;
-            okBtn.interactable = enableBtn;
             // Runs before the callback is stored, so a value-change event fired here cannot reach
             // the previous caller.
             input.text = defaultName;
+            okBtn.interactable = enableBtn;
             header.text = GetHeader(type);
             analyticsSender.SendInputEvent(typeName, InputEvent.Open);
             this.onInputClosed = onInputClosed;

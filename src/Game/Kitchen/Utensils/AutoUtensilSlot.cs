@@ -77,6 +77,7 @@ namespace Game.Kitchen.Utensils {
                         }
 
                         Ignore("LEVEL_RESET", ResetState);
+                        PauseHandler.UnregisterPausable(this);
                 }
 
                 private void OnEnable() {

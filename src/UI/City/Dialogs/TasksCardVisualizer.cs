@@ -140,8 +140,7 @@ namespace UI.City.Dialogs
                 _inScreenCards.Push(card);
                 card.InitTask(skipReplics.Peek().TaskName);
                 // Anchor index is the count of replicas left, so with two replicas the first goes
-                // to SecondPos and the last to FirstPos; more than two replicas overrun the
-                // three-slot array.
+                // to SecondPos and the last to FirstPos.
                 card.MoveCardToAnchorPos(_cardPoses[skipReplics.Count], _duration, Ease.OutBack);
                 skipReplics.Dequeue();
                 // Waiting one frame per card staggers their entry.
@@ -193,7 +192,7 @@ namespace UI.City.Dialogs
 
             public float this[int index]
             {
-                get => _pos[index];
+                get => _pos[0] + index * (_pos[1] - _pos[0]);
             }
         }
     }
